@@ -1,0 +1,16 @@
+/*
+ * A ToolTip whose constructor builds its content from the paired markup.
+ */
+using System.Windows.Controls;
+
+namespace ObmeVel.Basics.UserControls
+{
+    public partial class StatusTreshholdTooltip : ToolTip
+    {
+        public StatusTreshholdTooltip()
+        {
+            // Named text blocks stay null until this call assigns them.
+            InitializeComponent();
+        }
+    }
+}
