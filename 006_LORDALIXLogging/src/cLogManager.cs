@@ -335,12 +335,17 @@ namespace LORDALIX.Logging {
         /// </summary>
         /// <param name="E"></param>
         /// <param name="Level"></param>
-        /// <param name="callerName"></param>
+        /// <param name="caller"></param>
         /// <param name="callerPath"></param>
         /// <param name="callerLine"></param>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static void LogException(Exception E, LogLevels L = LogLevels.Error, [CallerMemberName] string callerName = null, [CallerFilePath] string callerPath = null, [CallerLineNumber] int callerLine = -1) {
-            DefaultLogger.LogException(L, E, callerName, callerPath, callerLine);
+        public static void LogException(Exception E, LogLevels L = LogLevels.Error, [CallerMemberName] string caller = null, [CallerFilePath] string callerPath = null, [CallerLineNumber] int callerLine = -1) {
+            DefaultLogger.LogException(L, E, caller, callerPath, callerLine);
+        }
+
+        public static void LogException(Exception E, LogLevels L, string caller, System.Diagnostics.StackTrace Trace) {
+            var Frame = Trace?.GetFrame(0);
+            DefaultLogger.LogException(L, E, caller ?? Frame?.GetMethod()?.Name, Frame?.GetFileName(), Frame?.GetFileLineNumber() ?? -1);
         }
 
         /// <summary>

@@ -7,12 +7,12 @@ using System.Reflection.Emit;
 
 namespace LORDALIX.Configuration
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
     public sealed class RegConfigAttribute : System.Attribute
     {
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Field)]
     public sealed class RegConfigSubItemAttribute : System.Attribute
     {
     }

@@ -1,5 +1,4 @@
 using LORDALIX.Logging;
-using LORDALIX.Logon;
 using LORDALIX.MultiLanguage;
 using LORDALIX.XML;
 using Microsoft.Win32;

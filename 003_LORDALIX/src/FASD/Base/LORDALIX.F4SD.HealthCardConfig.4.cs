@@ -413,7 +413,7 @@ namespace LORDALIX.FASD.Base
                 {
                     if (val != null && !string.IsNullOrEmpty(val.ValueTable) && !string.IsNullOrEmpty(val.ValueColumn))
                     {
-                        var table = healthCardRawData.GetTableByName(val.ValueTable, throwOnError: true);
+                        var table = healthCardRawData.GetTableByName(val.ValueTable, false);
                         if (table != null && table.Columns.TryGetValue(val.ValueColumn, out var column))
                         {
                             latestValues.Add(column.Values[0]);

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 
 using LORDALIX.Logging;
-using LORDALIX.Matrix42.Base;
 
-using MaterialIconToolkit.Localization;
-using LORDALIX.Logger;
 
 namespace LORDALIX.FASD.Base
 {

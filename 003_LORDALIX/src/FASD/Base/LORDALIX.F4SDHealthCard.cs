@@ -8,11 +8,9 @@ using LORDALIX.MultiLanguage;
 using System.Reflection;
 using System.Collections.Concurrent;
 using System.Xml;
-using LORDALIX.ResourceAccess;
 using LORDALIX.XML;
 using System.Drawing.Drawing2D;
 using Newtonsoft.Json.Linq;
-using de.LORDALIX.FASD.HealthCardDependencyDetermination;
 using System.Net.NetworkInformation;
 
 namespace LORDALIX.FASD.Base

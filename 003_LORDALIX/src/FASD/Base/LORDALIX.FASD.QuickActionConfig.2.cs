@@ -193,7 +193,7 @@ namespace LORDALIX.FASD.Base
                 Names.LoadFromXmlAttributeList(XNode, "Name");
 
                 if (XNode.Attributes?["Display"] != null)
-                    DisplayType = cXmlParser.GetEnumFromAttribute<enumHealthCardDisplayTypes>(XNode, "Display");
+                    DisplayType = cXmlParser.GetEnumFromAttribute<enumHealthCardDisplayTypes>(XNode, "Display", enumHealthCardDisplayTypes.STRING);
                 Translation = cXmlParser.GetStringFromXmlAttribute(XNode, "Translation");
                 Hidden = cXmlParser.GetBoolFromXmlAttribute(XNode, "Hidden");
 

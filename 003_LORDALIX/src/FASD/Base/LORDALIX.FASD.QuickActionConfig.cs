@@ -26,7 +26,7 @@ namespace LORDALIX.FASD.Base
 
 		public override bool InstantiateProperties(XmlElement RootElement, cXmlParser Parser)
 		{
-			Dictionary<string, ITranslatorObject> Translations = cF4SDHealthCardConfig.GetTranslationsOfNode(RootElement, Parser);
+			Dictionary<string, ITranslatorObject> Translations = cF4SDHealthCardConfig.GetTranslationsOfNode(RootElement, Parser, "Translations");
 			this.Translations = Translations;
 
 			cFasdQuickActions QuickActions = new cFasdQuickActions(RootElement, Parser);

@@ -6,7 +6,6 @@ using System.Xml;
 using LORDALIX.Logging;
 using LORDALIX.MultiLanguage;
 using LORDALIX.XML;
-using MaterialIcons.svgMaterialICons;
 
 namespace LORDALIX.FASD.Base
 {

@@ -1,10 +1,6 @@
 using LORDALIX.FASD.Base;
 using LORDALIX.Logging;
-using LORDALIX.Matrix42.Base;
-using FasdCockpitBase.Misc;
 using FasdCockpitBase.Models;
-using Galvora.Client.Apis.CockpitApi;
-using Matrix42.Interfaces.Communication;
 using System;
 using System.Collections.Generic;
 using System.Threading;
