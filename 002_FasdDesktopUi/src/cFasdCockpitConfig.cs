@@ -22,7 +22,6 @@ using LORDALIX.FASD.Base;
 using LORDALIX.FASD.Cockpit.Communication;
 using LORDALIX.Logging;
 using LORDALIX.XML;
-using FasdDesktopUi.Basics.Config;
 using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Config;
 

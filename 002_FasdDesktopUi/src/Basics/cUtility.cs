@@ -26,7 +26,7 @@ using FasdCockpitBase.Models;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Basics.UserControls;
 using FasdDesktopUi.Basics.UserControls.AdaptableIcon;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 using DormeTra.Enums;
 using MaterialIcons;
 

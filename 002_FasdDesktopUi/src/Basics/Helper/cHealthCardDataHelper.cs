@@ -22,12 +22,10 @@ using LORDALIX.FASD.Cockpit.Communication;
 using LORDALIX.Logging;
 using LORDALIX.MultiLanguage;
 using FasdDesktopUi.Basics.Enums;
-using FasdDesktopUi.Basics.Extensions;
 using FasdDesktopUi.Basics.Models;
 using DormeTra.Enums;
 using FasdDesktopUi.Basics.UiActions;
 using FasdDesktopUi.Pages.DetailsPage.Models;
-using FasdDesktopUi.Pages.ModifyPage.Models;
 using FasdDesktopUi.Pages.SlimPage.Models;
 using Microsoft.Win32;
 

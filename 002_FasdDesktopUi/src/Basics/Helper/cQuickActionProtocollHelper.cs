@@ -9,7 +9,7 @@
  * instead of an error.
  */
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 using LORDALIX.Logging;
 using System;
 using System.Collections.Generic;

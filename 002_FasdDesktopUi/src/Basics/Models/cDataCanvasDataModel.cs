@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 
 namespace FasdDesktopUi.Basics.Models
 {

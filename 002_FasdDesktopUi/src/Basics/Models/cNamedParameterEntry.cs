@@ -7,7 +7,6 @@
  * entries.
  */
 using LORDALIX.Logging;
-using FasdDesktopUi.Basics.Infrastructure;
 using System;
 using LORDALIX.FASD.Base;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@
  */
 using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Basics.UiActions;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 using System;
 using System.Collections.Generic;
 

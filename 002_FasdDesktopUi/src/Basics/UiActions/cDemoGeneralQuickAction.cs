@@ -10,7 +10,6 @@
 using LORDALIX.FASD.Base;
 using LORDALIX.Logging;
 using LORDALIX.MultiLanguage;
-using F4SD_Cockpit_Client;
 using FasdCockpitBase.Models;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Basics.UserControls;

@@ -26,10 +26,8 @@ using FasdDesktopUi.Pages.CustomMessageBox;
 using FasdDesktopUi.Pages.DetailsPage;
 using FasdDesktopUi.Pages.DetailsPage.Models;
 using FasdDesktopUi.Pages.DetailsPage.UserControls;
-using FasdDesktopUi.Pages.HealthCard;
 using FasdDesktopUi.Pages.SlimPage;
 using FasdDesktopUi.Pages.SlimPage.Models;
-using FasdDesktopUi.Pages.UiListControllers;
 using FasdDesktopUi.Config;
 
 namespace FasdDesktopUi.Basics.UiActions

@@ -16,7 +16,6 @@ using LORDALIX.Logging;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Basics.UserControls;
 using FasdDesktopUi.Config;
-using FasdDesktopUi.Definitions.UiActionDefinitions;
 using FasdDesktopUi.Pages.DetailsPage;
 
 namespace FasdDesktopUi.Basics.UiActions;

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using FasdDesktopUi.Definitions.UiActionDefinitions;
 using System.Windows.Input;
 using LORDALIX.FASD.Cockpit.Communication;
 using LORDALIX.Logging;

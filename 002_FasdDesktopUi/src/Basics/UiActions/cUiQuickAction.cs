@@ -13,7 +13,7 @@ using LORDALIX.MultiLanguage;
 using FasdCockpitBase.Models;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Basics.UserControls;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

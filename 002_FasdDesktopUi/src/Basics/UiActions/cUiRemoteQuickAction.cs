@@ -14,7 +14,7 @@ using LORDALIX.Logging;
 using LORDALIX.MultiLanguage;
 using FasdCockpitBase.Models;
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
+using static FasdDesktopUi.Basics.UserControls.QuickActionStatusMonitor;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -8,7 +8,6 @@
  * animation on the text lines, and leaving stops it.
  */
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUiOutlook.Searchbar.Helper;
 using System;
 using System.Linq;
 using System.Text;

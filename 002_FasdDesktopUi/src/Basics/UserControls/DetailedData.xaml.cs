@@ -10,9 +10,7 @@
 using LORDALIX.FASD.Base;
 using LORDALIX.Logging;
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUi.Basics.UserControls.Charting.DynamicCharting;
 using FasdDesktopUi.Pages.DetailsPage;
-using FasdDesktopUi.Start;
 using System;
 using System.Collections.Generic;
 using System.Linq;

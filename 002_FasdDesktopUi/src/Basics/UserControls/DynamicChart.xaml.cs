@@ -20,7 +20,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUi.Basics.Services;
 
 namespace FasdDesktopUi.Basics.UserControls
 {

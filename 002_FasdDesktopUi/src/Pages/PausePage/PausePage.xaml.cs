@@ -12,7 +12,6 @@ using System.Windows.Media.Imaging;
 
 using FasdDesktopUi.Basics;
 using FasdDesktopUi.Basics.Models;
-using FasdDesktopUi.Basics.Resources;
 using FasdDesktopUi.Basics.UserControls;
 
 using WpfAnimatedGif;

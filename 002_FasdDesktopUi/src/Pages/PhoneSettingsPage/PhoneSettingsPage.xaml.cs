@@ -13,7 +13,6 @@ using LORDALIX.MultiLanguage;
 
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Pages.CustomMessageBox;
-using FasdDesktopUi.Pages.DevPage.Models;
 using FasdDesktopUi.Pages.SettingsPage;
 
 using Newtonsoft.Json;

@@ -8,7 +8,7 @@
  * separate forms dialog succeeded earlier in this same window instance, which formsAuthenticated
  * records.
  */
-using FasdDesktopUi.Constants;
+using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Pages.M42AuthenticationPage;
 using FasdDesktopUi.Pages.CustomMessageBox;
 using System;
@@ -18,7 +18,6 @@ using System.Windows;
 using System.Windows.Controls;
 using LORDALIX.FASD.Cockpit.Communication;
 using System.ComponentModel;
-using static LORDALIX.FASD.Base.ApiConnection.cM42RestApi;
 using LORDALIX.FASD.Base;
 using LORDALIX.Logging;
 using System.Reflection;

@@ -3,7 +3,7 @@
  */
 using System.Windows.Controls;
 
-namespace ObmeVel.Basics.UserControls
+namespace FasdDesktopUi.Basics.UserControls
 {
     public partial class StatusTreshholdTooltip : ToolTip
     {

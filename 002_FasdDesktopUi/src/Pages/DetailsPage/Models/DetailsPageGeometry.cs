@@ -2,7 +2,6 @@
  * Bundles the layout counts that SetGeometryValues copies into the view model: one entry per
  * widget, plus the history area's layout.
  */
-using LORDALIX.Cockpit.Client.Demo;
 using LORDALIX.Logging;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@
  * Carries everything SetPropertyValues copies into the view model: data provider, headings, widget
  * values, history tables, the shown value column count, menu entries and refresh age.
  */
-using LORDALIX.Cockpit.Client.Demo;
 using LORDALIX.Logging;
 using FasdDesktopUi.Basics;
 using FasdDesktopUi.Basics.Models;

@@ -10,7 +10,6 @@
 using LORDALIX.Logging;
 using DormeTra.Enums;
 using FasdDesktopUi.Basics.Enums;
-using FasdDesktopUi.Basics.Enums.Database;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Basics.UiActions;
 using FasdDesktopUi.Basics.UserControls;

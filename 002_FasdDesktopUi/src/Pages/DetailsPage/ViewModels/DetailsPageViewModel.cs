@@ -6,7 +6,6 @@
  * the config's settings-changed event feeds the stored zoom back in. The drawer list is not stored
  * but derived from the menu bar entries on each read.
  */
-using LORDALIX.Cockpit.Client.Demo;
 using LORDALIX.Logging;
 using FasdDesktopUi.Basics;
 using FasdDesktopUi.Basics.Models;

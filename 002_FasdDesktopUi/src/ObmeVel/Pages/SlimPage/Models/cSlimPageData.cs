@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 
-using ObmeVel.Basics;
-using ObmeVel.Basics.Models;
+using FasdDesktopUi.Basics;
+using FasdDesktopUi.Basics.Models;
 
-namespace ObmeVel.Pages.SlimPage.Models
+namespace FasdDesktopUi.Pages.SlimPage.Models
 {
 
     /// <summary>
@@ -29,16 +29,16 @@ namespace ObmeVel.Pages.SlimPage.Models
         /// </summary>
         public cDataProviderBase DataProvider { get; set; }
 
-        /// <inheritdoc cref="ObmeVel.Basics.Models.cMenuBarData.HeadingData"/>
+        /// <inheritdoc cref="FasdDesktopUi.Basics.Models.cMenuBarData.HeadingData"/>
         public List<cHeadingDataModel> HeadingData { get; set; }
 
-        /// <inheritdoc cref="ObmeVel.Basics.Models.cMenuBarData.WidgetData"/>
+        /// <inheritdoc cref="FasdDesktopUi.Basics.Models.cMenuBarData.WidgetData"/>
         public List<List<cWidgetValueModel>> WidgetData { get; set; }
 
-        /// <inheritdoc cref="ObmeVel.Basics.Models.cMenuBarData.DataHistoryList"/>
+        /// <inheritdoc cref="FasdDesktopUi.Basics.Models.cMenuBarData.DataHistoryList"/>
         public List<cSlimPageDataHistoryModel> DataHistoryList { get; set; }
 
-        /// <inheritdoc cref="ObmeVel.Basics.Models.cMenuBarData.MenuBarData"/>
+        /// <inheritdoc cref="FasdDesktopUi.Basics.Models.cMenuBarData.MenuBarData"/>
         public List<cMenuDataBase> MenuBarData { get; set; }
     }
 }
