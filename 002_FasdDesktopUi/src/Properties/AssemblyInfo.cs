@@ -1,0 +1,18 @@
+/*
+ * Assembly attributes of the program. App builds its pipe and single-instance names from the
+ * product name and the Guid.
+ */
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows;
+
+[assembly: AssemblyTitle("F4SD Cockpit Client")]
+[assembly: AssemblyDescription("First Aid Service Desk cockpit client")]
+[assembly: AssemblyProduct("F4SD Cockpit Client")]
+[assembly: AssemblyCopyright("")]
+[assembly: ComVisible(false)]
+[assembly: Guid("4378004a-d793-4fd1-bc3e-f99892507326")]
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+[assembly: AssemblyVersion("1.0.0.0")]
+[assembly: AssemblyFileVersion("1.0.0.0")]
+[assembly: AssemblyInformationalVersion("1.0.0")]
