@@ -374,7 +374,7 @@ namespace FasdDesktopUi
             var result = CustomMessageBox.Show(
                 cMultiLanguageSupport.GetItem("Menu.SelectLanguage.RestartDialog.Text"),
                 cMultiLanguageSupport.GetItem("Menu.SelectLanguage.RestartDialog.Caption"),
-                overwritemessagelevel: enumHealthCardStateLevel.OK, buttonsVisible: true);
+                Level: enumHealthCardStateLevel.OK, HasYesNoButtons: true);
 
             if (result == true)
             {
@@ -415,7 +415,7 @@ namespace FasdDesktopUi
             CustomMessageBox.Show(
                 $"{cMultiLanguageSupport.GetItem("Menu.TrademarkNotice")}",
                 $"First Aid Service Desk ({fvi.ProductVersion})",
-                overwritemessagelevel: enumHealthCardStateLevel.OK);
+                Level: enumHealthCardStateLevel.OK);
         }
 
         private async void NotifyIconRestart_Click(object sender, System.EventArgs e)
@@ -425,7 +425,7 @@ namespace FasdDesktopUi
                 var result = CustomMessageBox.Show(
                     cMultiLanguageSupport.GetItem("Menu.RestartDialog.Text"),
                     cMultiLanguageSupport.GetItem("Menu.RestartDialog.Caption"),
-                    overwritemessagelevel: enumHealthCardStateLevel.Warning, buttonsVisible: true);
+                    Level: enumHealthCardStateLevel.Warning, HasYesNoButtons: true);
 
                 if (result == true)
                 {

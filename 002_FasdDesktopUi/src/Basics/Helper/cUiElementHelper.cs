@@ -56,12 +56,13 @@ namespace FasdDesktopUi.Basics.Helper
                         EditWidgetValueControl editControl = new EditWidgetValueControl
                         {
                             EditableValueInformation = valueData.EditableValueInformation,
-                            ParentElement = parentElement,
                             Visibility = Visibility.Collapsed
                         };
                         Grid valueGrid = new Grid();
                         valueGrid.Children.Add(textBlock);
                         valueGrid.Children.Add(editControl);
+                        editControl.ParentElement = valueGrid;
+                        editControl.ParentIndex = valueGrid.Children.IndexOf(editControl);
                         addEditableControls?.Invoke((textBlock, editControl));
                         element = valueGrid;
                         break;

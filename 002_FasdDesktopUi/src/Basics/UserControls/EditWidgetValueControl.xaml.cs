@@ -117,6 +117,9 @@ namespace FasdDesktopUi.Basics.UserControls
 
         private void SelectionComboBox_DropDownOpened(object sender, EventArgs e)
         {
+            // The slot to return to is the one the control holds in its parent panel now.
+            if (ParentIndex == null && ParentElement is Panel parentPanel)
+                ParentIndex = parentPanel.Children.IndexOf(this);
             cFocusInvoker.InvokeGotFocus(this, e);
         }
 

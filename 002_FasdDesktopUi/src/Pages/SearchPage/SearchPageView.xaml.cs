@@ -417,13 +417,12 @@ namespace FasdDesktopUi.Pages.SearchPage
             cUtility.BringWindowToFront(ownerWindow);
 
           var result = CustomMessageBox.CustomMessageBox.Show(
-            text: cMultiLanguageSupport.GetItem("Dialog.CloseCase.NotDocumented"),
-            title: "First Aid Service Desk",
-            icon: enumHealthCardStateLevel.WARN,
-            ownerWindow: ownerWindow,
-            closeTicket: false,
-            notDocumented: true,
-            modal: true
+            Message: cMultiLanguageSupport.GetItem("Dialog.CloseCase.NotDocumented"),
+            Caption: "First Aid Service Desk",
+            Level: enumHealthCardStateLevel.WARN,
+            Owner: ownerWindow,
+            HasYesNoButtons: true,
+            HasYesNoText: true
           );
 
           if (result == null)
@@ -433,7 +432,7 @@ namespace FasdDesktopUi.Pages.SearchPage
           // Answering yes leaves the outcome to DetailsPageView.CloseCaseWithTicketAsync;
           // answering no closes the case without a ticket and goes on.
           if (result == true) {
-            return DetailsPageView.CloseCaseWithTicketAsync(ownerWindow);
+            return await DetailsPageView.CloseCaseWithTicketAsync(ownerWindow);
           }
           else {
             if (cDataProviderBase.CurrentProvider != null)
