@@ -1,0 +1,51 @@
+using System.IO;
+using LORDALIX.FASD.Base;
+using Xunit;
+
+namespace F4SD.Tests.Base
+{
+    public class ConfigurationTests
+    {
+        const string CopyTemplatesXml = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<F4SD-CopyTemplate-Configuration>
+  <CopyTemplates Default=""Short"">
+    <CopyTemplate Name=""Short"" Section=""Copy"">
+      <CopyContent Format=""UNICODE"">%UserName%</CopyContent>
+      <CopyContent Format=""HTML"">&lt;b&gt;%UserName%&lt;/b&gt;</CopyContent>
+    </CopyTemplate>
+    <CopyTemplate Name=""Long"">
+      <CopyContent Format=""UNICODE"">%UserName% on %ComputerName%</CopyContent>
+      <CopyContent Format=""RTF"">ignored</CopyContent>
+    </CopyTemplate>
+  </CopyTemplates>
+</F4SD-CopyTemplate-Configuration>";
+
+        [Fact]
+        public void CopyTemplatesLoadFromAStringThroughTheConfigTypeFactory()
+        {
+            var config = cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.copyTemplates, CopyTemplatesXml) as cFasdCopyTemplateConfiguration;
+
+            Assert.NotNull(config);
+            Assert.True(config.IsValid);
+            Assert.Equal(2, config.CopyTemplates.CopyTemplates.Count);
+            Assert.Equal("Short", config.CopyTemplates.DefaultTemplate.Name);
+            Assert.Equal("%UserName%", config.CopyTemplates.CopyTemplates["Short"].CopyContentList[enumCopyContentFormat.UNICODE].Content);
+            Assert.Equal(new[] { "Copy" }, config.CopyTemplates.CopyTemplates["Short"].Sections);
+        }
+
+        [Fact]
+        public void ConfigurationLoadsFromAFileAndRejectsAWrongRootElement()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "f4sd-config-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "F4SD-CopyTemplate-Configuration.xml"), CopyTemplatesXml);
+
+            var config = new cFasdCopyTemplateConfiguration();
+            Assert.True(config.LoadFromFile(out var messages, null, folder));
+            Assert.Equal(Path.Combine(folder, "F4SD-CopyTemplate-Configuration.xml"), config.FilePath);
+
+            var wrongRoot = cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.copyTemplates, "<Other/>");
+            Assert.False(wrongRoot.IsValid);
+        }
+    }
+}
