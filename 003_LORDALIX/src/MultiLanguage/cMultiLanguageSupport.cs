@@ -330,6 +330,9 @@ namespace LORDALIX.MultiLanguage
     /// </summary>
     public class cMultiLanguageDictionary : Dictionary<string, string>
     {
+        public cMultiLanguageDictionary() { }
+        public cMultiLanguageDictionary(IDictionary<string, string> Values) : base(Values) { }
+
         /// <summary>
         /// Load Language attributes from element
         /// 

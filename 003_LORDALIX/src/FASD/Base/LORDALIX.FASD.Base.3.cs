@@ -77,7 +77,8 @@ namespace LORDALIX.FASD.Base
             /// <summary>
             /// F4SD request is from an authenticated active directory user.
             /// </summary>
-            AdUser
+            AdUser,
+            Local
         }
         public List<enumAdditionalAuthentication> additionalLogons;
         public List<enumAdditionalAuthentication> possibleLogons;

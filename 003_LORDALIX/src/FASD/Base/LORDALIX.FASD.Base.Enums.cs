@@ -5,17 +5,17 @@ namespace LORDALIX.FASD.Base
     public enum enumAccountType { unknow = 0, AD = 1, Azure = 2, Local = 3 };
     public enum enumAdditionalAuthentication { unknown = 0, M42WinLogon = 1 };
     public enum enumCopyContentFormat { Unknown = 0, UNICODE = 1, HTML = 2 };
-    public enum enumF4sdSearchResultClass { Unknown = -1, Computer = 0, User = 1, Phone = 2, Ticket = 3 };
+    public enum enumF4sdSearchResultClass { Unknown = -1, Computer = 0, User = 1, Phone = 2, Ticket = 3, Device = Computer, TicketSummary = Ticket };
     public enum enumF4sdSearchResultStatus { Unknown = -1, Inactive = 0, Active = 1 };
     public enum enumFasdCharCaseType { none = 0, lower, upper};
     public enum enumFasdConfigurationType { unknown = 0, commonIcons, menuSections, quickActions, copyTemplates, healthCard};
-    public enum enumFasdInformationClass { Unknown = -1, Main = 0, Computer = 1, User = 2, Ticket = 3}
+    public enum enumFasdInformationClass { Unknown = -1, Main = 0, Computer = 1, User = 2, Ticket = 3, DeviceConfigurations = Computer, DeviceAccount = User, ConfigurationItem = Computer, enumFasdInformationClass_Technical = Computer }
     public enum enumFasdValueType { Unknown = 0, STRING = 1, GUID = 2, INT = 3, BIGINT = 4, FLOAT = 5, DATETIME = 6, VERSION = 7, MD5 = 8, SID = 9, IPV4 = 10, IPV6 = 11, TEXT=12, BOOLEAN = 13, AUTOID = 255 };
-    public enum enumHealthCardDisplayTypes { STRING = 0, INTEGER, PERCENT, PERCENT100, PERCENT1000, TIME, DATE, DATE_CALC, DATETIME, DURATION_DAY, DURATION_HOUR, DURATION_MINUTE, DURATION_SECOND, DURATION_MILLI, DURATION_MICRO, DURATION_DAY_SINCE_NOW, BITS_PERSECOND, BYTES, HERTZ, MEGA_HERTZ };
+    public enum enumHealthCardDisplayTypes { STRING = 0, INTEGER, PERCENT, PERCENT100, PERCENT1000, TIME, DATE, DATE_CALC, DATETIME, DURATION_DAY, DURATION_HOUR, DURATION_MINUTE, DURATION_SECOND, DURATION_MILLI, DURATION_MICRO, DURATION_DAY_SINCE_NOW, BITS_PERSECOND, BYTES, HERTZ, MEGA_HERTZ, GB = BYTES };
     public enum enumHealthCardStateLevel { None=0, Ok, Warning, Error, Info}
     public enum enumQuickActionExecutionType { Undefined=0, LocalScript=1, RemoteScript=2, ExternalApplication=3 }
     public enum enumQuickActionResultType { Undefined=0, Information=1, Repair=2, ExternalApplication=3 }
-    public enum enumTicketStatus { Unknown = 0, New, InProgress, OnHold, Closed };
+    public enum enumTicketStatus { Unknown = 0, New, InProgress, OnHold, Closed, Open = InProgress };
     public enum enumCloseCaseTicketStatus { Close = 0, Save = 1, OnHold = 2, Forward = 3 };
 
     public enum enumFontWeights { Thin = 0, ExtraLight = 1, UltraLight = 2, Light = 3, Normal = 4, Regular = 5, Medium = 6, DemiBold = 7, SemiBold = 8, Bold = 9, ExtraBold = 10, UltraBold = 11, Black = 12, Heavy = 13, ExtraBlack = 14, UltraBlack = 15 }
@@ -25,14 +25,14 @@ namespace LORDALIX.FASD.Base
       status_bad, status_danger, status_empty, status_good, status_info, style_moon, style_moonFilled, style_sun, style_sunFilled, 
       window_close, window_fullscreen, window_fullscreenExit, window_minimize, window_toSlim   
     }
-    public enum enumIconType { intern=0, material, byImage, gif };
+    public enum enumIconType { intern=0, material, byImage, gif, MaterialDesign = material, F4SD = intern };
 
     public enum enumOrientation { Horizontal = 0, Vertical }
 }
 
 namespace LORDALIX.FASD.Cockpit.Communication
 {
-    public enum enumActualizeStatus { unknown = 0, successfull, failed }
-    public enum enumConnectionStatus { unknown = 0, serverNotFound, serverResponseError, incompatibleServerVersion, connected }
-    public enum enumQuickActionStatus { Unknown = -1, ConnectingToClient = 1, WaitingForUserAcceptance = 2, Running = 3, Finished = 4, Cancelled = 5 }
+    public enum enumActualizeStatus { unknown = 0, successfull, failed, actualized = successfull }
+    public enum enumConnectionStatus { unknown = 0, serverNotFound, serverResponseError, incompatibleServerVersion, connected, ConnectionOk = connected }
+    public enum enumQuickActionStatus { Unknown = -1, ConnectingToClient = 1, WaitingForUserAcceptance = 2, Running = 3, Finished = 4, Cancelled = 5, NotExecuted = 0 }
 }

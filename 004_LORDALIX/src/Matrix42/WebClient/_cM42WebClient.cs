@@ -103,7 +103,7 @@ namespace LORDALIX.Matrix42.WebClient
         }
     }
 
-    class AutomaticDecompressionWebClient : WebClient
+    class AutomaticDecompressionWebClient : System.Net.WebClient
     {
         protected override WebRequest GetWebRequest(Uri address)
         {

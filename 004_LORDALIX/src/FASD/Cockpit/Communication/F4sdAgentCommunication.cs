@@ -2,8 +2,6 @@ using LORDALIX.Configuration;
 using LORDALIX.FASD.Base;
 using LORDALIX.HTTP;
 using LORDALIX.Logging;
-using LORDALIX.Tasks;
-using LORDALIX.Tasks.F4SD.Database;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -28,7 +28,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
                     return null;
 
                 var Res = await cM42WebClient.LogonWin(ServerName, null);
-                if ((Res != null) && (Res.Reason == cM42WebClient.enumWebLogonErrors.None))
+                if ((Res != null) && (Res.Reason == cM42WebClient.eReason.ok))
                 {
                     return new cF4sdCockpitM42BearerTokenInfo() { Token = Res.BearerToken, ValidUntil = Res.BearerValidUntil };
                 }
@@ -58,7 +58,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
                     return null;
 
                 var Res = await cM42WebClient.LogonWin(ServerName, null, null, new NetworkCredential(User, Password));
-                if ((Res != null) && (Res.Reason == cM42WebClient.enumWebLogonErrors.None))
+                if ((Res != null) && (Res.Reason == cM42WebClient.eReason.ok))
                 {
                     return new cF4sdCockpitM42BearerTokenInfo() { Token = Res.BearerToken, ValidUntil = Res.BearerValidUntil };
                 }
@@ -87,7 +87,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
                     return null;
 
                 var Res = await cM42WebClient.LogonToken(ServerName, Token, null);
-                if ((Res != null) && (Res.Reason == cM42WebClient.enumWebLogonErrors.None))
+                if ((Res != null) && (Res.Reason == cM42WebClient.eReason.ok))
                 {
                     return new cF4sdCockpitM42BearerTokenInfo() { Token = Res.BearerToken, ValidUntil = Res.BearerValidUntil };
                 }

@@ -19,6 +19,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
         Running = 4,
         Canceling = 5,
         Canceled = 6,
+        CanceledByUser = Canceled,
         DownloadingScript = 7
     }
 

@@ -875,9 +875,9 @@ namespace LORDALIX.FASD.Cockpit.Communication
                         // Columns start with no values and are filled one journal item per row, so
                         // all six columns keep the same length. The cast to List<object> assumes
                         // that a column made with a bare constructor starts with an empty list.
-                        output.Tables["M42Wpm-Ticket-History"] = new cF4SDHealthCardRawData.cHealthCardTable()
+                        output.Tables["M42Wpm-Tickets-History"] = new cF4SDHealthCardRawData.cHealthCardTable()
                         {
-                            Name = "M42Wpm-Ticket-History",
+                            Name = "M42Wpm-Tickets-History",
                             InformationClass = enumFasdInformationClass.Ticket,
                             IsStatic = false,
                             Columns = new Dictionary<string, cF4SDHealthCardRawData.cHealthCardTableColumn>
@@ -892,12 +892,12 @@ namespace LORDALIX.FASD.Cockpit.Communication
                         };
                         foreach (var journalItem in ticket.JournalItems)
                         {
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["Header"].Values as List<object>).Add(journalItem.Header);
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["IsVisibleForUser"].Values as List<object>).Add(journalItem.IsVisibleForUser);
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["CreationDaysSinceNow"].Values as List<object>).Add(journalItem.CreationDaysSinceNow);
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["time"].Values as List<object>).Add(journalItem.CreationDate);
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["Description"].Values as List<object>).Add(journalItem.Description);
-                            (output.Tables["M42Wpm-Ticket-History"].Columns["DescriptionHtml"].Values as List<object>).Add(journalItem.DescriptionHtml);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["Header"].Values as List<object>).Add(journalItem.Header);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["IsVisibleForUser"].Values as List<object>).Add(journalItem.IsVisibleForUser);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["CreationDaysSinceNow"].Values as List<object>).Add(journalItem.CreationDaysSinceNow);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["time"].Values as List<object>).Add(journalItem.CreationDate);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["Description"].Values as List<object>).Add(journalItem.Description);
+                            (output.Tables["M42Wpm-Tickets-History"].Columns["DescriptionHtml"].Values as List<object>).Add(journalItem.DescriptionHtml);
                         }
 
                         // Each direct link becomes an extra column on the ticket table, named
@@ -1240,6 +1240,68 @@ namespace LORDALIX.FASD.Cockpit.Communication
             }
             await Task.Delay(0);
             return detailsTables;
+        }
+
+        /// <summary>
+        /// Row numbers of the sample selection table that the request names (taken from the record
+        /// of the requested identities, else from the first record that holds it) whose values
+        /// contain the search text, ignoring case; an empty search selects every row.
+        /// </summary>
+        private List<int> GetSelectedRows(cF4sdHealthSelectionDataRequest requestData, out cF4SDHealthCardJsonRawData.cHealthCardTable table)
+        {
+            table = SampleData.OrderByDescending(data => requestData.Identities?.Any(identity => identity.Id == data.SampleDataId) == true)
+                .SelectMany(data => data.Tables ?? new cF4SDHealthCardJsonRawData.cHealthCardTable[0])
+                .FirstOrDefault(sampleTable => sampleTable.Name == requestData.Table);
+            if (table == null)
+                return new List<int>();
+
+            var columns = table.Columns;
+            string search = requestData.Search ?? string.Empty;
+            return Enumerable.Range(0, columns.Max(column => column.Values.Length))
+                .Where(row => search == string.Empty || columns.Any(column => row < column.Values.Length && column.Values[row]?.ToString().IndexOf(search, StringComparison.InvariantCultureIgnoreCase) >= 0))
+                .ToList();
+        }
+
+        public override Task<int> GetPagedDataCount(cF4sdHealthSelectionDataRequest requestData)
+        {
+            try
+            {
+                return Task.FromResult(GetSelectedRows(requestData, out _).Count);
+            }
+            catch (Exception ex)
+            {
+                cLogManager.LogException(ex, LogLevels.Error);
+            }
+            return Task.FromResult(0);
+        }
+
+        /// <summary>
+        /// Returns page Page (counted from 0) of PageSize rows of the selected rows.
+        /// </summary>
+        public override Task<cF4SDHealthCardRawData.cHealthCardTable> GetPagedData(cF4sdHealthSelectionDataRequest requestData)
+        {
+            try
+            {
+                List<int> rows = GetSelectedRows(requestData, out var table).Skip(requestData.Page * requestData.PageSize).Take(requestData.PageSize).ToList();
+                if (table == null)
+                    return Task.FromResult<cF4SDHealthCardRawData.cHealthCardTable>(null);
+
+                return Task.FromResult(new cF4SDHealthCardRawData.cHealthCardTable
+                {
+                    Name = table.Name,
+                    IsStatic = true,
+                    Columns = table.Columns.ToDictionary(column => column.ColumnName, column => new cF4SDHealthCardRawData.cHealthCardTableColumn
+                    {
+                        ColumnName = column.ColumnName,
+                        Values = rows.Select(row => row < column.Values.Length ? column.Values[row] : null).ToList()
+                    })
+                });
+            }
+            catch (Exception ex)
+            {
+                cLogManager.LogException(ex, LogLevels.Error);
+            }
+            return Task.FromResult<cF4SDHealthCardRawData.cHealthCardTable>(null);
         }
 
         /// <summary>
@@ -1665,7 +1727,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
 
         public override Task<cF4sdQuickActionRevision?> GetAgentRevision(int RevisionId, int OrgId)
         {
-            return null;
+            return Task.FromResult<cF4sdQuickActionRevision?>(null);
         }
 
         public async override Task<enumQuickActionStatus> GetAgentQuickActionStatus(int TaskId)
