@@ -145,8 +145,7 @@ namespace LORDALIX.Security
                     }
                     else
                     {
-                        digit >>= (OUT_BYTE_SIZE - bits);
-                        currByte |= digit;
+                        currByte |= digit >> (OUT_BYTE_SIZE - bits);
                         outBytes[next++] = (byte)currByte;
                         currByte = digit << (IN_BYTE_SIZE - OUT_BYTE_SIZE + bits);
                         bits += IN_BYTE_SIZE - OUT_BYTE_SIZE;
