@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using LORDALIX.FASD.Base;
 using Xunit;
@@ -46,6 +47,24 @@ namespace F4SD.Tests.Base
 
             var wrongRoot = cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.copyTemplates, "<Other/>");
             Assert.False(wrongRoot.IsValid);
+        }
+            [Fact]
+        public void HealthCardConfigurationFromAStringKeepsOnlyCompleteCards()
+        {
+            const string card = @"<HealthCard Name=""{0}"" InformationClass=""User Computer"">{1}
+                <CategoriesStatic><StateCategory Name=""C""><State-Info ParameterName=""P"" /></StateCategory></CategoriesStatic>
+                <CategoriesStatic-Slim><StateCategory Name=""C""><State-Info ParameterName=""P"" /></StateCategory></CategoriesStatic-Slim></HealthCard>";
+            var xml = @"<F4SD-HealthCard-Configuration><Global-NamedParameters>
+                <NamedParameter ParameterName=""P"" Name=""Processor"" ValueTable=""agnt-computer"" ValueColumn=""Cpu"" /></Global-NamedParameters>
+                <HealthCards>" + string.Format(card, "Complete", @"<Header><HeaderValue InformationClass=""Computer"" ParameterName=""P"" /></Header>")
+                + string.Format(card, "NoHeader", "") + "</HealthCards></F4SD-HealthCard-Configuration>";
+
+            var config = (cF4SDHealthCardConfig)cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.healthCard, xml);
+
+            Assert.True(config.IsValid);
+            Assert.Equal(new[] { "Complete" }, config.HealthCards.Keys);
+            Assert.Equal(new List<enumFasdInformationClass> { enumFasdInformationClass.User, enumFasdInformationClass.Computer }, config.HealthCards["Complete"].InformationClasses);
+            Assert.Contains("agnt-computer", cHealthCard.GetRequiredTables(config.HealthCards["Complete"]));
         }
     }
 }
