@@ -93,7 +93,7 @@ namespace FasdDesktopUi
 
 				// The connection status check has finished when this await returns, so the status
 				// read below is the checked result.
-				bool isCommunicationInitialized = await InitializeCommunicationAsync();
+				bool isCommunicationInitialized = await InitializeCommunicationAsync(startArguments.Contains("Demo", StringComparer.InvariantCultureIgnoreCase));
 				if (!isCommunicationInitialized)
 				{
 					cLogManager.LogEntry("Error when initializing communication components.", LogLevels.Fatal);
@@ -585,14 +585,14 @@ namespace FasdDesktopUi
 		/// singletons. Later code reads them through their Instance properties, so this must run
 		/// before anything else uses the server.
 		/// </summary>
-		private static async Task<bool> InitializeCommunicationAsync()
+		private static async Task<bool> InitializeCommunicationAsync(bool isDemo)
 		{
 			MethodBase CM = MethodBase.GetCurrentMethod();
 			cLogManager.LogMethodBegin(CM);
 
 			try
 			{
-				cFasdCockpitCommunicationBase.Instance = new cFasdCockpitCommunicationWeb();
+				cFasdCockpitCommunicationBase.Instance = isDemo ? new cFasdCockpitCommunicationDemo() : new cFasdCockpitCommunicationWeb();
 
 				// When no valid connection info is found, the method returns false and StartAsync
 				// shuts the application down.
