@@ -1195,12 +1195,13 @@ namespace LORDALIX.Matrix42.WebClient
 
         public async Task<eReason> CheckOnline()
         {
-            var Port = (UseSSL) ? 443 : 80;
+            // a port given with the server name (host:port) is the one the base address uses
+            var Port = Http?.BaseAddress?.Port ?? ((UseSSL) ? 443 : 80);
             try
             {
                 using (var Tcp = new System.Net.Sockets.TcpClient())
                 {
-                    await Tcp.ConnectAsync(Server, Port);
+                    await Tcp.ConnectAsync(Http?.BaseAddress?.Host ?? Server, Port);
                     if (Tcp.Connected)
                     {
                         Tcp.Close();
