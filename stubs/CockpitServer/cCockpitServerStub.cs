@@ -5,7 +5,8 @@
  * cFasdCockpitCommunicationDemo over the shipped MockupData; configurations are the shipped XML
  * files of the Config folder. Logon, sessions, cases, quick action reports and registered tokens
  * are kept in memory. The logon is the plain form of a Windows logon: the account of a Basic
- * header, else the account the stand-in runs under; --users limits the accounts let in.
+ * header, else the account the stand-in runs under; --users limits the accounts let in. Calls
+ * other than the connection info, logon, user id and configurations need the logon's token.
  * Start: F4SD-Stub-CockpitServer.exe --port N [--agentapi URL --clientid ID --clientsecret SECRET --org CODE] [--m42 HOST:PORT] [--users NAME,...]
  * The program finds it through the registry value ServerUrl (HKCU\Software\AlveVia GmbH\First Aid Service Desk\Cockpit) = http://127.0.0.1:N/
  */
@@ -154,8 +155,21 @@ namespace F4SD.Stubs
             Guid routeId = path.Select(s => Guid.TryParse(s, out Guid g) ? g : Guid.Empty).FirstOrDefault(g => g != Guid.Empty);
             string method = context.Request.HttpMethod;
 
+            // the program loads the configurations before it logs on
+            if (method == "GET" && path.Length == 3 && path[1] == "configuration")
+            {
+                string xml = ConfigurationXml(path[2]);
+                cStubHttpServer.Reply(context, xml == null ? 404 : 200, xml, "application/xml");
+                return;
+            }
             switch (method + " " + route)
             {
+                case "GET cockpitconfiguration":
+                    cStubHttpServer.Json(context, cockpitConfiguration);
+                    return;
+                case "GET agent/accessinfo":
+                    cStubHttpServer.Json(context, cockpitConfiguration.agentApiConfiguration);
+                    return;
                 case "GET connectioninfo":
                     string configFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Config");
                     cStubHttpServer.Json(context, new cFasdApiConnectionInfo()
@@ -203,7 +217,7 @@ namespace F4SD.Stubs
                         break;
                     }
                 case "GET logon/additional":
-                    answer = additionalLogons.TryGetValue(user.Id, out cF4SDAdditionalUserInfo additional) && additional.Type.ToString().Equals(cStubHttpServer.Query(context, "type"), StringComparison.OrdinalIgnoreCase) ? additional : null;
+                    answer = additionalLogons.TryGetValue(user.Id, out cF4SDAdditionalUserInfo additional) && Enum.TryParse(cStubHttpServer.Query(context, "type"), true, out enumAdditionalAuthentication type) && additional.Type == type ? additional : null;
                     break;
                 case "GET analytics/active":
                     answer = true;
@@ -241,14 +255,6 @@ namespace F4SD.Stubs
                 case "GET quickactions/history":
                     answer = QuickActionHistory(cStubHttpServer.Query(context, "name"));
                     break;
-                case "GET configuration/commonicons":
-                case "GET configuration/menusections":
-                case "GET configuration/quickactions":
-                case "GET configuration/copytemplates":
-                case "GET configuration/healthcard":
-                    string xml = ConfigurationXml(path[2]);
-                    cStubHttpServer.Reply(context, xml == null ? 404 : 200, xml, "application/xml");
-                    return;
                 case "GET search":
                     answer = await demo.GetSearchResultsDetailed(cStubHttpServer.Query(context, "value") ?? "", cStubHttpServer.QueryInt(context, "chars") ?? 0, CancellationToken.None);
                     break;
@@ -288,12 +294,6 @@ namespace F4SD.Stubs
                     break;
                 case "POST m42/ticketfinalization":
                     answer = await demo.Matrix42TicketFinalization(cStubHttpServer.Body<cApiM42Ticket>(context));
-                    break;
-                case "GET agent/accessinfo":
-                    answer = cockpitConfiguration.agentApiConfiguration;
-                    break;
-                case "GET cockpitconfiguration":
-                    answer = cockpitConfiguration;
                     break;
                 default:
                     cStubHttpServer.Reply(context, 404);
