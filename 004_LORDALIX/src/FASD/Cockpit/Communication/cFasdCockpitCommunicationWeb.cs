@@ -40,8 +40,10 @@ namespace LORDALIX.FASD.Cockpit.Communication
         private cHttpHelper GetHttpHelper(bool useDefaultCredentials = false)
         {
             var http = new cHttpHelper(cFasdCockpitMachineConfiguration.Instance.ServerUrl, null, false, UseDefaultCredentials: useDefaultCredentials);
-            lock (CockpitUserInfoLock)
-                http.BearerToken = CockpitUserInfo?.Token;
+            // the Windows logon goes without the token of an earlier logon
+            if (!useDefaultCredentials)
+                lock (CockpitUserInfoLock)
+                    http.BearerToken = CockpitUserInfo?.Token;
             return http;
         }
 
