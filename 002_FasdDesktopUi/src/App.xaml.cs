@@ -126,11 +126,11 @@ namespace FasdDesktopUi
         private void InitializeLogger()
         {
             cLogManagerFile.CreateInstance(
-                stackTracing: false,
-                assemblyToLogForStackTrace: null,
-                fileName: null,
-                path: "Logs",
-                debugFlags: new List<string> { "apivalues" });
+                LocalMachine: false,
+                A: null,
+                Name: null,
+                SubFolder: "Logs",
+                DebugFlags: new List<string> { "apivalues" });
 
             cFasdCockpitCommunicationBase.Debug_apiValues = cLogManager.Instance.CheckDebugFlag("apivalues");
 
@@ -181,7 +181,7 @@ namespace FasdDesktopUi
                             .OfType<DetailsPageView>()
                             .FirstOrDefault((window) => window.IsVisible) : null;
 
-                        if (!await SearchPageView.OpenCloseCaseDialogsAsync(closeMessagesIfEmpty: true, detailsPage))
+                        if (!await SearchPageView.OpenCloseCaseDialogsAsync(isSearch: true, detailsPage))
                             return; // Cancled by user
 
                         await searchView.ShowSearchViewAsync();

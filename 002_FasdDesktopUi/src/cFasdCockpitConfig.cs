@@ -22,6 +22,7 @@ using LORDALIX.FASD.Base;
 using LORDALIX.FASD.Cockpit.Communication;
 using LORDALIX.Logging;
 using LORDALIX.XML;
+using FasdCockpitBase.Models;
 using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Config;
 

@@ -58,6 +58,11 @@ namespace LORDALIX.Logging {
         public LogLevels Level = LogLevels.Info;
 
         /// <summary>
+        /// The level that LogException uses when no other is given.
+        /// </summary>
+        public const LogLevels defaultLogLevel = LogLevels.Error;
+
+        /// <summary>
         /// Initialize the global instance with a null logger, this prevents null pointer access Instance.Level / Instance.privLogSingleLine()
         /// </summary>
         static cLogManager() {

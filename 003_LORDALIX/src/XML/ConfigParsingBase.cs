@@ -313,11 +313,13 @@ namespace LORDALIX.XML
                 if (!string.IsNullOrEmpty(s))
                 {
                     string UpperValue = s.ToUpperInvariant();
-                    foreach (var x in Enum.GetValues(Default.GetType()).OfType<TEnum>())
+                    // Names are compared rather than values' ToString, so that every name of a
+                    // value that has several (aliases) is found.
+                    foreach (var x in Enum.GetNames(Default.GetType()))
                     {
-                        if (x.ToString().ToUpperInvariant() == UpperValue)
+                        if (x.ToUpperInvariant() == UpperValue)
                         {
-                            return x;
+                            return (TEnum)Enum.Parse(Default.GetType(), x);
                         }
                     }
                 }

@@ -29,7 +29,7 @@ namespace LORDALIX.XML {
         /// FilePath, a file name joined to a folder for ProgramFolder and LocalAppData, and a
         /// resource name for the two resource kinds.
         /// </summary>
-        public enum enumXmlLocationType { FilePath, ProgramFolder, LocalAppData, EmbeddedResource, ClassicResource, StringContent };
+        public enum enumXmlLocationType { FilePath, ProgramFolder, LocalAppData, EmbeddedResource, ClassicResource, StringContent, STREAM = EmbeddedResource };
 
         public enumXmlLocationType LocationType;
         /// <summary>

@@ -9,6 +9,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using DormeTra.Enums;
+using FasdCockpitBase.Models;
 using LORDALIX.FASD.Base;
 
 namespace FasdDesktopUi.Basics.Converter

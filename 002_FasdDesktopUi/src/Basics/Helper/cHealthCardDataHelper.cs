@@ -3117,7 +3117,7 @@ namespace FasdDesktopUi.Basics.Helper
         /// </summary>
         /// <param name="rawString">String with "%" as wildcard indices as open and close tokens.</param>
         /// <returns>Returns the named parameters replaced in the string.</returns>
-        public string ReplaceNamedParameters(string rawString, bool shouldUseHtml) {
+        public string ReplaceNamedParameters(string rawString, bool shouldUseHtml = false) {
             string output = rawString;
             try {
                 // Every named parameter except copy templates is replaced, in both its label and

@@ -14,6 +14,7 @@ using System.Timers;
 using LORDALIX.FASD.Base;
 using LORDALIX.FASD.Cockpit.Communication;
 using LORDALIX.Graphics;
+using FasdDesktopUi.Basics.Enums;
 using LORDALIX.Logging;
 using LORDALIX.MultiLanguage;
 

@@ -29,7 +29,7 @@ namespace FasdDesktopUi.Basics.UiActions
         /// </summary>
         public cDemoQuickAction DemoQuickAction { get; set; }
 
-        public cDemoGeneralQuickAction() : base()
+        public cDemoGeneralQuickAction() : base(null)
         {
             Name = "General QuickAction";
             Description = "General QuickAction Description";
@@ -38,7 +38,7 @@ namespace FasdDesktopUi.Basics.UiActions
         /// <summary>
         /// Name and description come from the definition's localized collections through GetValue.
         /// </summary>
-        public cDemoGeneralQuickAction(cFasdQuickAction quickAction) :base()
+        public cDemoGeneralQuickAction(cFasdQuickAction quickAction) :base(quickAction)
         {
             Name = quickAction.Names.GetValue();
             Description = quickAction.Descriptions.GetValue();

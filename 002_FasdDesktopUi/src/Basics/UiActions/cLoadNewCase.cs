@@ -774,7 +774,7 @@ namespace FasdDesktopUi.Basics.UiActions
         /// that identity and storedRelations. A provider passed in is reused without StartCase and
         /// without a new LastDataRequest.
         /// </summary>
-        public override async Task RunUiActionAsync(object sender, UIElement UiLocation, bool isDetailedLayout, cDataProviderBase dataProvider)
+        public override async Task RunUiActionAsync(object sender, UIElement UiLocation, bool isDetailedLayout = false, cDataProviderBase dataProvider = null)
         {
             MethodBase CM = MethodBase.GetCurrentMethod();
             cLogManager.LogMethodBegin(CM);

@@ -33,7 +33,7 @@ namespace FasdDesktopUi.Basics.UiActions
         /// Each subclass checks the sender and UiLocation types itself and decides what to show or
         /// do there.
         /// </summary>
-        public abstract Task RunUiActionAsync(object sender, UIElement UiLocation, bool isDetailedLayout = false, cDataProviderBase dataProvider = null);
+        public abstract Task RunUiActionAsync(object sender, UIElement UiLocation, bool isDetailedLayout, cDataProviderBase dataProvider);
 
         /// <summary>
         /// The first matching branch wins, so the local web request test must stay ahead of the

@@ -140,7 +140,7 @@ namespace FasdDesktopUi.Basics.UserControls
                             // A hidden column keeps its grid column but gets an empty header. A
                             // formatting entry that is not hidden replaces the key with its
                             // configured name, falling back to "".
-                            headerText = overrideHeaderText.Hidden ? string.Empty : overrideHeaderText.Names.GetValue(defaultValue: "");
+                            headerText = overrideHeaderText.Hidden ? string.Empty : overrideHeaderText.Names.GetValue(Default: "");
                         }
                         var text = new TextBlock { Text = headerText };
 
@@ -198,7 +198,7 @@ namespace FasdDesktopUi.Basics.UserControls
                             // A hidden key gets no label cell. Whether its value appears depends
                             // only on what GetDisplayValue returns below.
                             if (overrideHeaderText.Hidden) continue;
-                            headerText = overrideHeaderText.Names.GetValue(defaultValue: "");
+                            headerText = overrideHeaderText.Names.GetValue(Default: "");
                         }
                         var text = new TextBlock { Text = headerText };
 

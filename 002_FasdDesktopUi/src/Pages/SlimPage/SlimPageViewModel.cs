@@ -6,6 +6,7 @@
  * same setter.
  */
 using FasdDesktopUi.Basics;
+using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Pages.SlimPage.Models;
 using System;

@@ -313,7 +313,7 @@ namespace LORDALIX.FASD.Base
             return converted;
         }
 
-        public static String GetDisplayValue(object UnderlyingValue, enumHealthCardDisplayTypes DisplayType, bool HideNull = false, int referencDays = 0)
+        public static String GetDisplayValue(object UnderlyingValue, enumHealthCardDisplayTypes DisplayType = enumHealthCardDisplayTypes.STRING, bool HideNull = false, int referencDays = 0)
         {
             string result = null;
             if (HideNull || (UnderlyingValue == null)) { return ""; }

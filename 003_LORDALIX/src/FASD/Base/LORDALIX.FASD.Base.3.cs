@@ -78,7 +78,8 @@ namespace LORDALIX.FASD.Base
             /// F4SD request is from an authenticated active directory user.
             /// </summary>
             AdUser,
-            Local
+            Local,
+            User = AdUser
         }
         public List<enumAdditionalAuthentication> additionalLogons;
         public List<enumAdditionalAuthentication> possibleLogons;
@@ -150,7 +151,9 @@ namespace LORDALIX.FASD.Base
         public enum enumTokenType
         {
             M42Bearer,
-            M42Api
+            M42Api,
+            m42Token = M42Bearer,
+            M42AccessToken = M42Bearer
         }
         public enumTokenType TokenType { get; set; }
         public Guid UserId { get; set; }

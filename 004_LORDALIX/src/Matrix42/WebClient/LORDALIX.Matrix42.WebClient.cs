@@ -198,7 +198,8 @@ namespace LORDALIX.Matrix42.WebClient
             unauthorized = 3,
             servererror = 4,
             internalerror = 5,
-            invalidtrust = 6
+            invalidtrust = 6,
+            NoError = ok
         }
 
         public async Task<enumRefreshResult> RefreshHttp()

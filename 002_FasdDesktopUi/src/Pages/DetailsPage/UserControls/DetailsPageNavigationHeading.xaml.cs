@@ -590,7 +590,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 				//Check if we have unsaved changes
 				if (this.DataProvider.HealthCardDataHelper.IsInEditMode)
 				{
-					var result = CustomMessageBox.Show("Do you want to save changes and continue?", "Open changes", enumHealthCardStateLevel.Warning, Window.GetWindow(this));
+					var result = CustomMessageBox.CustomMessageBox.Show("Do you want to save changes and continue?", "Open changes", enumHealthCardStateLevel.Warning, Window.GetWindow(this));
 					if (result == false)
 						return;
 
@@ -771,7 +771,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		{
 			try
 			{
-				var result = CustomMessageBox.Show("Do you really want to undo changes?\nAll changes will get lost.", "Undo changes", enumHealthCardStateLevel.Bad, Window.GetWindow(this));
+				var result = CustomMessageBox.CustomMessageBox.Show("Do you really want to undo changes?\nAll changes will get lost.", "Undo changes", enumHealthCardStateLevel.Bad, Window.GetWindow(this));
 				if (result == true)
 				{
 					this.dataProvider.HealthCardDataHelper.IsInEditMode = false;

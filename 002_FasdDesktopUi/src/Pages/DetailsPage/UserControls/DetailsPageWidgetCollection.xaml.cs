@@ -8,6 +8,7 @@
  * widget is reassigned. Clicking or touching a TextBlock copies its text, the mouse wheel scrolls
  * sideways, and SetEditMode passes its flag to every widget.
  */
+using FasdDesktopUi.Basics;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Pages.DetailsPage.Models;
 using System;

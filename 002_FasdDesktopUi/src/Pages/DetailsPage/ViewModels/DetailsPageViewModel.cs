@@ -8,6 +8,7 @@
  */
 using LORDALIX.Logging;
 using FasdDesktopUi.Basics;
+using FasdDesktopUi.Basics.Enums;
 using FasdDesktopUi.Basics.Models;
 using FasdDesktopUi.Pages.DetailsPage.Models;
 using System;
