@@ -98,6 +98,8 @@ namespace FasdDesktopUi.Pages.DetailsPage
                 viewModel.DataProvider = dataProvider;
                 NavigationHeadingUc.DataProvider = dataProvider;
                 DataCanvasUserControl.DataProvider = dataProvider;
+                RefreshControlUc.DataProvider = dataProvider;
+                DataHistoryCollectionUserControl.DataProvider = dataProvider;
                 RefreshControlUc.IsDataIncomplete = true;
                 CustomizableSectionUc.IsDataIncomplete = true;
                 QuickActionDecorator.Visibility = Visibility.Collapsed;
@@ -128,7 +130,7 @@ namespace FasdDesktopUi.Pages.DetailsPage
             {
                 viewModel.SetPropertyValues(propertyValues);
                 viewModel.PageTitle = propertyValues?.HeadingData?.FirstOrDefault(heading => !string.IsNullOrWhiteSpace(heading.HeadingText))?.HeadingText;
-                CustomizableSectionUc.UpdateContainerCollection(propertyValues?.DataContainerCollectionList);
+                CustomizableSectionUc.UpdateContainerCollection(propertyValues?.DataContainerCollectionList ?? new List<cContainerCollectionData>());
                 RefreshControlUc.UpdateLastDataRequestTime();
                 isActiveCase = true;
             }
@@ -150,7 +152,7 @@ namespace FasdDesktopUi.Pages.DetailsPage
                     detailsData.HeadingData = viewModel.HeadingData;
                     detailsData.ShownValueColumnsCount = viewModel.ShownValueColumnsCount;
                     viewModel.SetPropertyValues(detailsData);
-                    CustomizableSectionUc.UpdateContainerCollection(detailsData.DataContainerCollectionList);
+                    CustomizableSectionUc.UpdateContainerCollection(detailsData.DataContainerCollectionList ?? new List<cContainerCollectionData>());
                 }
                 catch (Exception ex)
                 {
