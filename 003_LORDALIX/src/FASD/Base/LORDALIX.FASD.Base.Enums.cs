@@ -4,7 +4,7 @@ namespace LORDALIX.FASD.Base
 
     public enum enumAccountType { unknow = 0, AD = 1, Azure = 2, Local = 3 };
     public enum enumAdditionalAuthentication { unknown = 0, M42WinLogon = 1, M42 = M42WinLogon };
-    public enum enumCopyContentFormat { Unknown = 0, UNICODE = 1, HTML = 2, text = UNICODE, PlainText = UNICODE, html = HTML, Html = HTML, RichText = 3 };
+    public enum enumCopyContentFormat { Unknown = 0, UNICODE = 1, HTML = 2, text = UNICODE, PlainText = UNICODE, html = HTML, Html = HTML, RichText = HTML };
     public enum enumF4sdSearchResultClass { Unknown = -1, Computer = 0, User = 1, Phone = 2, Ticket = 3, Device = Computer, TicketSummary = Ticket, computer = Computer, user = User, phone = Phone, Asset = Computer, ComputerAsset = Computer, ITSM = Ticket, Misc = 4 };
     public enum enumF4sdSearchResultStatus { Unknown = -1, Inactive = 0, Active = 1, Allowed = Active };
     public enum enumFasdCharCaseType { none = 0, lower, upper};
