@@ -54,6 +54,8 @@ namespace FasdDesktopUi.Pages.DetailsPage
             AddHandler(cUiActionBase.UiActionClickedEvent, new cUiActionBase.UiActionEventHandlerDelegate(UiActionWasTriggered));
             AddHandler(DetailsPageStateContainer.MaximizeContainerEvent, new DetailsPageStateContainer.ContainerEventHandlerDelegate(StateContainer_MaximizeContainer));
             AddHandler(DetailsPageStateContainer.CloseMaximizedContainerEvent, new RoutedEventHandler(StateContainer_CloseMaximizedContainer));
+            AddHandler(DetailsPageDataHistorySection.HorizontalCollapseClickedEvent, new RoutedEventHandler(DataHistorySection_HorizontalCollapseClicked));
+            AddHandler(DataCanvas.DataCanvasWasClosedEvent, new RoutedEventHandler(DataCanvas_DataCanvasWasClosed));
 
             MenuBarUc.MoreButtonClickedAction = ShowMenuDrawer;
             RefreshControlUc.RefreshButtonClicked += RefreshControl_RefreshButtonClicked;
@@ -87,6 +89,8 @@ namespace FasdDesktopUi.Pages.DetailsPage
             cLogManager.LogMethodBegin(CM);
             try
             {
+                if (this.dataProvider?.DirectConnectionHelper != null)
+                    this.dataProvider.DirectConnectionHelper.DirectConnectionChanged -= DirectConnectionHelper_DirectConnectionChanged;
                 if (this.dataProvider?.HealthCardDataHelper != null)
                 {
                     this.dataProvider.HealthCardDataHelper.DataChanged -= HealthCardDataHelper_DataChanged;
@@ -111,6 +115,9 @@ namespace FasdDesktopUi.Pages.DetailsPage
                     dataProvider.HealthCardDataHelper.DataFullyLoaded += HealthCardDataHelper_DataFullyLoaded;
                     dataProvider.HealthCardDataHelper.DataRefreshed += HealthCardDataHelper_DataRefreshed;
                 }
+                if (dataProvider?.DirectConnectionHelper != null)
+                    dataProvider.DirectConnectionHelper.DirectConnectionChanged += DirectConnectionHelper_DirectConnectionChanged;
+                NavigationHeadingUc.HasDirectConnection = dataProvider?.DirectConnectionHelper?.IsDirectConnectionActive ?? false;
 
                 SetUpNotepad(dataProvider);
             }
@@ -339,6 +346,31 @@ namespace FasdDesktopUi.Pages.DetailsPage
         {
             MaximizedContainerBorder.Child = null;
             MaximizedContainerBorder.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// The collapse icon of a history section folds all sections in or out together.
+        /// </summary>
+        private void DataHistorySection_HorizontalCollapseClicked(object sender, RoutedEventArgs e)
+        {
+            if (e.OriginalSource is DetailsPageDataHistorySection historySection)
+                DataHistoryCollectionUserControl.ToggleHorizontalCollapseHistory(historySection.IsHorizontalCollapsed);
+        }
+
+        /// <summary>
+        /// A closed quick action area gives its room back to the data history.
+        /// </summary>
+        private void DataCanvas_DataCanvasWasClosed(object sender, RoutedEventArgs e)
+        {
+            DataHistoryCollectionUserControl.ToggleHorizontalCollapseHistory(true);
+        }
+
+        /// <summary>
+        /// Follows the direct connection of the case in the computer icon of the heading.
+        /// </summary>
+        private void DirectConnectionHelper_DirectConnectionChanged(object sender, EventArgs e)
+        {
+            Dispatcher.Invoke(() => NavigationHeadingUc.HasDirectConnection = dataProvider?.DirectConnectionHelper?.IsDirectConnectionActive ?? false);
         }
 
         private void SettingsButton_Click()
