@@ -57,6 +57,8 @@ public class CallerCollectionClass : ICallerCollection, CallerCollection, System
 [TypeLibType(TypeLibTypeFlags.FCanCreate)]
 [Guid("F8E5558C-4C00-11D3-80BC-00105A653379")]
 public class ChatClientListClass : IChatClientList, ChatClientList, IChatClientListEvents_Event {
+    public virtual extern event IChatClientListEvents_MsgEventEventHandler MsgEvent;
+    
     
     /// <summary>
     /// Returns the new client entry as an IDispatch object; Name is marshaled as a BSTR.
@@ -91,6 +93,8 @@ public class ChatClientListClass : IChatClientList, ChatClientList, IChatClientL
 [ClassInterface(ClassInterfaceType.None)]
 [ComSourceInterfaces("VelbeNo.CLMgrLib.IChatClientEvents\0\0")]
 public class ChatClientClass : IChatClient, ChatClient, IChatClientEvents_Event {
+    public virtual extern event IChatClientEvents_MsgEventEventHandler MsgEvent;
+    
     
     /// <summary>
     /// ComAliasName keeps the type library name of the enum, so val crosses as that enum's integer;

@@ -275,6 +275,9 @@ namespace VelbeNo.CLMgrLib
         VideoLink,
         IVideoLinkEvents_Event
     {
+        public virtual extern event IVideoLinkEvents_OnIncomingVideoEventHandler OnIncomingVideo;
+        public virtual extern event IVideoLinkEvents_OnReleaseIncomingVideoSessionEventHandler OnReleaseIncomingVideoSession;
+        public virtual extern event IVideoLinkEvents_OnReleaseOutgoingVideoSessionEventHandler OnReleaseOutgoingVideoSession;
         // IVideoLink.DestroyOutgoingVideoSession method.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId((System.Int32)(3))]
@@ -302,6 +305,9 @@ namespace VelbeNo.CLMgrLib
         VideoSession,
         IVideoSessionEvents_Event
     {
+        public virtual extern event IVideoSessionEvents_OnStartVideoAckEventHandler OnStartVideoAck;
+        public virtual extern event IVideoSessionEvents_OnStopVideoAckEventHandler OnStopVideoAck;
+        public virtual extern event IVideoSessionEvents_OnStoppedVideoEventHandler OnStoppedVideo;
         // IVideoSession.StartVideo method.
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId((System.Int32)(2))]

@@ -10,6 +10,10 @@ namespace VelbeNo.CLMgrLib
     [TypeLibType(0x0002)]
     public class ClientLineMgrClass : IClientLineMgrDisp, ClientLineMgr, IClientLineMgrEventsDisp_Event, IClientLineMgr2, IClientLineMgrEx, IClientLineMgrEx2, IClientLineMgrEx3, IClientLineMgrEx4, IClientLineMgrEx5, IClientLineMgrEx6, IClientLineMgrEx7, IClientLineMgrEx8, IClientLineMgrEx9, IClientLineMgrEx10, IClientLineMgrEx11, IClientLineMgrEx12, IClientLineMgrEx13, IClientLineMgrEx14, IClientLineMgrPub, IClientLineMgrPub2, IClientLineMgrPub3, IClientLineMgrPub4, IClientLineMgrPub5, IClientLineMgrPub6, IClientLineMgrPub7, IClientLineMgrPub8, IClientLineMgrPub9, IClientPresenceInformation, IClientPresenceInformationEvents_Event, IClientLineMgrEventsPub_Event
     {
+        public virtual extern event IClientLineMgrEventsDisp_DispOnLineMgrNotificationEventHandler DispOnLineMgrNotification;
+        public virtual extern event IClientPresenceInformationEvents_OnSubscribedUserPresenceStateChangedEventHandler OnSubscribedUserPresenceStateChanged;
+        public virtual extern event IClientLineMgrEventsPub_PubOnLineMgrNotificationEventHandler PubOnLineMgrNotification;
+        
         [DispId(1)]
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         public virtual extern int DispInit([MarshalAs(UnmanagedType.BStr), In] string ServerName);

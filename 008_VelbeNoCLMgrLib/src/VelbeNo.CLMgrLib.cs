@@ -64,6 +64,8 @@ namespace VelbeNo.CLMgrLib
     [ComSourceInterfaces("VelbeNo.CLMgrLib.ICollaborationLinkEvents\0\0")]
     public class CollaborationLinkClass : ICollaborationLink, CollaborationLink, ICollaborationLinkEvents_Event
     {
+        public virtual extern event ICollaborationLinkEvents_OnInvitationEventHandler OnInvitation;
+        public virtual extern event ICollaborationLinkEvents_OnACKEventHandler OnACK;
         
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
         [DispId(1)]
