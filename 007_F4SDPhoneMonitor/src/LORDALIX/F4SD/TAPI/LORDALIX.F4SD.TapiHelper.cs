@@ -46,6 +46,35 @@ namespace LORDALIX.F4SD.TAPI
         static extern bool TerminateThread(IntPtr hThread, uint dwExitCode);
 
         /// <summary>
+        /// Creates and initializes the TAPI object, lets only call notification, call state and
+        /// call info events through, and attaches eventHandler, which hands the line events to
+        /// handler. Returns false (logged) when TAPI cannot be initialized.
+        /// </summary>
+        public bool Initialize(TapiMessageHandler handler)
+        {
+            MethodBase mb = MethodBase.GetCurrentMethod();
+            cLogManager.LogMethodBegin(mb);
+            try
+            {
+                eventDelegate = handler;
+                tobj = new TAPI3Lib.TAPIClass();
+                tobj.Initialize();
+                tobj.EventFilter = (int)(TAPI3Lib.TAPI_EVENT.TE_CALLNOTIFICATION | TAPI3Lib.TAPI_EVENT.TE_CALLSTATE | TAPI3Lib.TAPI_EVENT.TE_CALLINFOCHANGE);
+                tobj.ITTAPIEventNotification_Event_Event += new TAPI3Lib.ITTAPIEventNotification_EventEventHandler(eventHandler);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cLogManager.LogException(ex);
+            }
+            finally
+            {
+                cLogManager.LogMethodEnd(mb);
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Returns the names of at most ten addresses, or null if enumeration throws; the shared
         /// Lines list is replaced only when Instance is non-null.
         /// </summary>
