@@ -53,30 +53,49 @@ namespace FasdDesktopUi.Basics
 			return false;
 		}
 
+		private NamedPipeServerStream CreateInstance()
+		{
+			return new NamedPipeServerStream(pipeName, PipeDirection.In, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, bufferSize, bufferSize);
+		}
+
+		/// <summary>
+		/// Serves one connection after the other; the next instance is listening before the
+		/// current one is closed, so a client that connects meanwhile is not dropped.
+		/// </summary>
 		private void ListenLoop()
 		{
-			while (!stopEvent.WaitOne(0))
+			NamedPipeServerStream next = null;
+			try
 			{
-				try
+				while (!stopEvent.WaitOne(0))
 				{
-					using (NamedPipeServerStream server = new NamedPipeServerStream(pipeName, PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, bufferSize, bufferSize))
+					try
 					{
-						IAsyncResult connecting = server.BeginWaitForConnection(null, null);
-						if (WaitHandle.WaitAny(new WaitHandle[] { connecting.AsyncWaitHandle, stopEvent }) != 0)
-							return;
-						server.EndWaitForConnection(connecting);
+						using (NamedPipeServerStream server = next ?? CreateInstance())
+						{
+							next = null;
+							IAsyncResult connecting = server.BeginWaitForConnection(null, null);
+							if (WaitHandle.WaitAny(new WaitHandle[] { connecting.AsyncWaitHandle, stopEvent }) != 0)
+								return;
+							server.EndWaitForConnection(connecting);
+							next = CreateInstance();
 
-						string message = ReadMessage(server);
-						if (message != null)
-							PipeMessage?.Invoke(message);
+							string message = ReadMessage(server);
+							if (message != null)
+								PipeMessage?.Invoke(message);
+						}
+					}
+					catch (Exception E)
+					{
+						cLogManager.LogException(E);
+						// a pipe that cannot be created (e.g. the name is taken) is not retried at full speed
+						stopEvent.WaitOne(1000);
 					}
 				}
-				catch (Exception E)
-				{
-					cLogManager.LogException(E);
-					// a pipe that cannot be created (e.g. the name is taken) is not retried at full speed
-					stopEvent.WaitOne(1000);
-				}
+			}
+			finally
+			{
+				next?.Dispose();
 			}
 		}
 
