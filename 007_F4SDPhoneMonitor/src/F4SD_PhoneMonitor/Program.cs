@@ -139,6 +139,7 @@ namespace F4SD_PhoneMonitor
 					{
 						lineManager = new CLMgrHelper();
 						lineManager.ActiveCall += monitor.SignalCall;
+						lineManager.LineManagerMessage += e => cLogManager.LogEntry($"CLMgr: message {e.Msg}, parameter {e.Param}", LogLevels.Debug);
 						if (!lineManager.Initialize())
 							return 2;
 					}
