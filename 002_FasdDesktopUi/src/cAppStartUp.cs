@@ -736,7 +736,7 @@ namespace FasdDesktopUi
 					SendPhoneSearchValues(new cPhoneSearchParameters
 					{
 						phone = number,
-						name = lineInfo.participantName.Trim()
+						name = lineInfo.participantName?.Trim()
 					});
 				}
 				catch (Exception eException)
