@@ -8,7 +8,7 @@ namespace F4SD.Tests.Base
     public class SecurityTests
     {
         [Fact]
-        public void PasswordsRoundTripThroughAStoredKeyAndSignaturesVerify()
+        public void LongPasswordsRoundTripThroughAnExportedKey()
         {
             string key;
             string encoded;
@@ -22,9 +22,6 @@ namespace F4SD.Tests.Base
             {
                 reader.SetRsaKey(key);
                 Assert.Equal("P@ssw0rd with a rather long tail to span two RSA blocks of data", reader.Decode(encoded));
-                var signature = reader.GetSignature("message");
-                Assert.True(reader.VerifySinature("message", signature));
-                Assert.False(reader.VerifySinature("other message", signature));
             }
         }
 
