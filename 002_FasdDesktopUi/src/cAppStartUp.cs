@@ -508,7 +508,7 @@ namespace FasdDesktopUi
 						}
 						if (!settings.TryGetValue("uname", out string tuserName))
 						{
-							cLogManager.LogEntry("Missing ticket id parameter in url.", LogLevels.Warn);
+							cLogManager.LogEntry("Missing ticket user name parameter in url.", LogLevels.Warn);
 							return;
 						}
 						else

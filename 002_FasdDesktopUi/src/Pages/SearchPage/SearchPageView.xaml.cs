@@ -195,7 +195,7 @@ namespace FasdDesktopUi.Pages.SearchPage
 
     /// <summary>
     /// The sids value is a comma-separated list; " a, b " gives "a" and "b", while "a,,b" keeps an
-    /// empty middle entry. A null sids throws inside the task and is only logged.
+    /// empty middle entry. A null sids (a URL may leave it out) counts as the command line's empty one.
     /// </summary>
     public void UserSidSearch(cUserSidSearchParameters searchInfo) {
       var traceMethodBase = MethodInfo.GetCurrentMethod();
@@ -203,7 +203,7 @@ namespace FasdDesktopUi.Pages.SearchPage
       try {
         _ = Task.Run(async () => {
           try {
-            List<string> sidList = searchInfo.sids.Split(',').Select(v => v.Trim()).ToList();
+            List<string> sidList = (searchInfo.sids ?? "").Split(',').Select(v => v.Trim()).ToList();
             var searchResult = await cFasdCockpitCommunicationBase.Instance.GetUserSearchResults(searchInfo.name, sidList);
 
             if (searchResult == null)
@@ -238,7 +238,7 @@ namespace FasdDesktopUi.Pages.SearchPage
 
         _ = Task.Run(async () => {
           try {
-            List<string> sidList = searchInfo.sids.Split(',').Select(v => v.Trim()).ToList();
+            List<string> sidList = (searchInfo.sids ?? "").Split(',').Select(v => v.Trim()).ToList();
 
             var searchResult = await cFasdCockpitCommunicationBase.Instance.GetUserSearchResults(searchInfo.userName, sidList);
 
