@@ -494,7 +494,7 @@ namespace FasdDesktopUi.Pages.DetailsPage
                     {
                         if (!close)
                             return false;
-                        return await closeCaseDialog.CloseCase() ? true : (bool?)null;
+                        return await closeCaseDialog.CloseCase(dataProvider.Identities?.FirstOrDefault(identity => identity.Class == enumFasdInformationClass.User)?.Id) ? true : (bool?)null;
                     },
                     null,
                     closeCaseDialog);

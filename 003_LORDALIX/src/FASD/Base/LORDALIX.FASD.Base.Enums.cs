@@ -16,7 +16,7 @@ namespace LORDALIX.FASD.Base
     public enum enumQuickActionExecutionType { Undefined=0, LocalScript=1, RemoteScript=2, ExternalApplication=3 }
     public enum enumQuickActionResultType { Undefined=0, Information=1, Repair=2, ExternalApplication=3 }
     public enum enumTicketStatus { Unknown = 0, New, InProgress, OnHold, Closed, Open = InProgress, TicketOpen = New, ProcessingStarted = InProgress, TicketOnHold = OnHold, TicketClosed = Closed, AwaitingResponse = 5 };
-    public enum enumCloseCaseTicketStatus { Close = 0, Save = 1, OnHold = 2, Forward = 3, EndingTicket = Close, ReminderTicket = OnHold };
+    public enum enumCloseCaseTicketStatus { Close = 0, Save = 1, OnHold = 2, Forward = 3, EndingTicket = Close, SaveTicket = Save, ReminderTicket = OnHold };
 
     public enum enumFontWeights { Thin = 0, ExtraLight = 1, UltraLight = 2, Light = 3, Normal = 4, Regular = 5, Medium = 6, DemiBold = 7, SemiBold = 8, Bold = 9, ExtraBold = 10, UltraBold = 11, Black = 12, Heavy = 13, ExtraBlack = 14, UltraBlack = 15 }
     public enum enumInternIcon { none=0, fasd, f4sd, f4sd_speedo, f4sd_product_logo, lock_closed, lock_closedHover, lock_open, lock_openHover, 
