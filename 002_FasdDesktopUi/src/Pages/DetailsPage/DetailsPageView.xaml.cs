@@ -257,12 +257,6 @@ namespace FasdDesktopUi.Pages.DetailsPage
                         return;
 
                     case cSubMenuAction subMenuAction:
-                        var menuData = (e.OriginalSource as CustomMenuItem)?.MenuData ?? (e.OriginalSource as FrameworkElement)?.Tag as cMenuDataBase;
-                        if (menuData is cMenuDataContainer container)
-                        {
-                            subMenuAction.SubMenuData ??= container.SubMenuData;
-                            subMenuAction.Name ??= container.MenuText;
-                        }
                         await subMenuAction.RunUiActionAsync(e.OriginalSource, QuickActionSelectorUc, true, dataProvider);
                         break;
 

@@ -81,12 +81,6 @@ namespace FasdDesktopUi.Pages.SlimPage
                     case cUiShowNotepadQuickAction _:
                         return;
                     case cSubMenuAction subMenuAction:
-                        var menuData = (e.OriginalSource as CustomMenuItem)?.MenuData ?? (e.OriginalSource as FrameworkElement)?.Tag as cMenuDataBase;
-                        if (menuData is cMenuDataContainer container)
-                        {
-                            subMenuAction.SubMenuData ??= container.SubMenuData;
-                            subMenuAction.Name ??= container.MenuText;
-                        }
                         await subMenuAction.RunUiActionAsync(e.OriginalSource, QuickActionSelectorUc, false, dataProvider);
                         break;
                     default:
