@@ -257,12 +257,6 @@ namespace FasdDesktopUi.Pages.DetailsPage
                         return;
 
                     case cSubMenuAction subMenuAction:
-                        var menuData = (e.OriginalSource as CustomMenuItem)?.MenuData ?? (e.OriginalSource as FrameworkElement)?.Tag as cMenuDataBase;
-                        if (menuData is cMenuDataContainer container)
-                        {
-                            subMenuAction.SubMenuData ??= container.SubMenuData;
-                            subMenuAction.Name ??= container.MenuText;
-                        }
                         await subMenuAction.RunUiActionAsync(e.OriginalSource, QuickActionSelectorUc, true, dataProvider);
                         break;
 
@@ -494,7 +488,7 @@ namespace FasdDesktopUi.Pages.DetailsPage
                     {
                         if (!close)
                             return false;
-                        return await closeCaseDialog.CloseCase() ? true : (bool?)null;
+                        return await closeCaseDialog.CloseCase(dataProvider.Identities?.FirstOrDefault(identity => identity.Class == enumFasdInformationClass.User)?.Id) ? true : (bool?)null;
                     },
                     null,
                     closeCaseDialog);
