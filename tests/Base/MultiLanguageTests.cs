@@ -4,6 +4,7 @@ using Xunit;
 
 namespace F4SD.Tests.Base
 {
+    [Collection("MultiLanguage")]
     public class MultiLanguageTests
     {
         [Fact]
