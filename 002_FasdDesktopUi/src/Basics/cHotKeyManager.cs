@@ -30,7 +30,6 @@ namespace FasdDesktopUi.Basics
 
         public enum VirtualKeyStates : int
         {
-            VK_SHIFT = 0x10,
             VK_CONTROL = 0x11,
             VK_MENU = 0x12,
             VK_F3 = 0x72

@@ -25,7 +25,6 @@ namespace FasdDesktopUi.Basics
 
         private const int CREDUI_MAX_USERNAME_LENGTH = 513;
         private const int CREDUI_MAX_PASSWORD_LENGTH = 256;
-        private const int CREDUI_FLAGS_INCORRECT_PASSWORD = 0x1;
         private const int CREDUI_FLAGS_DO_NOT_PERSIST = 0x2;
         private const int CREDUI_FLAGS_EXCLUDE_CERTIFICATES = 0x8;
         private const int CREDUI_FLAGS_GENERIC_CREDENTIALS = 0x40000;

@@ -22,17 +22,11 @@ namespace LORDALIX.Graphics
         public enum enumIconAlignment
         {
             BottomRight,
-            BottomLeft,
-            TopRight,
-            TopLeft,
             CenterCenter
         }
 
         public class cIconSet
         {
-            public string Name { get; set; }
-            public bool IsOverlay { get; set; }
-
             /// <summary>
             /// The size of an overlay relative to the icon it is drawn on (1 = the full icon).
             /// </summary>
@@ -75,7 +69,7 @@ namespace LORDALIX.Graphics
                     .Where(resource => resource.Equals(resourceName, StringComparison.OrdinalIgnoreCase)
                         || resource.StartsWith(resourceName + ".", StringComparison.OrdinalIgnoreCase));
 
-                var iconSet = new cIconSet { Name = name, IsOverlay = isoverlay };
+                var iconSet = new cIconSet();
                 foreach (string resource in resourceNames)
                 {
                     using (Stream stream = assembly.GetManifestResourceStream(resource))
@@ -180,19 +174,9 @@ namespace LORDALIX.Graphics
         private static Point GetOverlayPosition(int size, int overlaySize, enumIconAlignment alignment)
         {
             int far = size - overlaySize;
-            switch (alignment)
-            {
-                case enumIconAlignment.TopLeft:
-                    return new Point(0, 0);
-                case enumIconAlignment.TopRight:
-                    return new Point(far, 0);
-                case enumIconAlignment.BottomLeft:
-                    return new Point(0, far);
-                case enumIconAlignment.CenterCenter:
-                    return new Point(far / 2, far / 2);
-                default:
-                    return new Point(far, far);
-            }
+            if (alignment == enumIconAlignment.CenterCenter)
+                far /= 2;
+            return new Point(far, far);
         }
     }
 }

@@ -157,7 +157,6 @@ namespace FasdDesktopUi.Pages.DetailsPage
                     if (detailsData == null)
                         return;
                     detailsData.HeadingData = viewModel.HeadingData;
-                    detailsData.ShownValueColumnsCount = viewModel.ShownValueColumnsCount;
                     viewModel.SetPropertyValues(detailsData);
                     CustomizableSectionUc.UpdateContainerCollection(detailsData.DataContainerCollectionList ?? new List<cContainerCollectionData>());
                 }
