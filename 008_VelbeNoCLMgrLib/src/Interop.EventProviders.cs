@@ -7,6 +7,7 @@
 
 namespace VelbeNo.CLMgrLib
 {
+	using System;
 	using System.Collections;
 	using System.Runtime.InteropServices;
 	using ComTypes = System.Runtime.InteropServices.ComTypes;
@@ -14,22 +15,28 @@ namespace VelbeNo.CLMgrLib
 	internal static class EventProviderRelease
 	{
 		/// <summary>
-		/// Unadvises the given cookies and releases the connection point; errors of a container
-		/// that is already gone are ignored, as there is nothing left to disconnect.
+		/// Unadvises the cookie of every sink helper, releases the connection point and clears both
+		/// fields; errors of a container that is already gone are ignored, as there is nothing left
+		/// to disconnect.
 		/// </summary>
-		internal static void Release(ComTypes.IConnectionPoint connectionPoint, int[] cookies)
+		internal static void Release(ref ComTypes.IConnectionPoint connectionPoint, ref ArrayList helpers, Func<object, int> cookieOf)
 		{
-			if (connectionPoint == null)
-				return;
 			try
 			{
-				foreach (int cookie in cookies)
-					connectionPoint.Unadvise(cookie);
+				if (connectionPoint == null)
+					return;
+				foreach (object helper in helpers ?? new ArrayList())
+					connectionPoint.Unadvise(cookieOf(helper));
 				if (Marshal.IsComObject(connectionPoint))
 					Marshal.ReleaseComObject(connectionPoint);
 			}
-			catch (System.Exception)
+			catch (Exception)
 			{
+			}
+			finally
+			{
+				connectionPoint = null;
+				helpers = null;
 			}
 		}
 	}
@@ -45,15 +52,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((IClientLineMgrEventsDisp_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((IClientLineMgrEventsDisp_SinkHelper) helper).m_dwCookie);
 		}
 	}
 
@@ -68,15 +67,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((IClientPresenceInformationEvents_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((IClientPresenceInformationEvents_SinkHelper) helper).m_dwCookie);
 		}
 	}
 
@@ -91,15 +82,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((IClientLineMgrEventsPub_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((IClientLineMgrEventsPub_SinkHelper) helper).m_dwCookie);
 		}
 	}
 
@@ -114,15 +97,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((IChatClientEvents_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((IChatClientEvents_SinkHelper) helper).m_dwCookie);
 		}
 	}
 
@@ -137,15 +112,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((IChatClientListEvents_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((IChatClientListEvents_SinkHelper) helper).m_dwCookie);
 		}
 	}
 
@@ -166,15 +133,7 @@ namespace VelbeNo.CLMgrLib
 		private void Finalize()
 		{
 			lock (this)
-			{
-				ArrayList helpers = m_aEventSinkHelpers ?? new ArrayList();
-				int[] cookies = new int[helpers.Count];
-				for (int i = 0; i < cookies.Length; i++)
-					cookies[i] = ((ICollaborationLinkEvents_SinkHelper) helpers[i]).m_dwCookie;
-				EventProviderRelease.Release(m_ConnectionPoint, cookies);
-				m_ConnectionPoint = null;
-				m_aEventSinkHelpers = null;
-			}
+				EventProviderRelease.Release(ref m_ConnectionPoint, ref m_aEventSinkHelpers, helper => ((ICollaborationLinkEvents_SinkHelper) helper).m_dwCookie);
 		}
 	}
 

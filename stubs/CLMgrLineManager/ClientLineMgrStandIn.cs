@@ -129,7 +129,7 @@ namespace CLMgrLineManager
         void IClientLineMgr2.IsServerUp() => throw new NotSupportedException();
         void IClientLineMgr2.EnableNotificationSounds(int bEnable) => throw new NotSupportedException();
         void IClientLineMgr2.SetHandleHookEvents(int bEnable) => throw new NotSupportedException();
-        void IClientLineMgr2.GetGroupNotificationDetails(out CLMgrGroupNotificationDetails pDetails) => throw new NotSupportedException();
+        void IClientLineMgr2.GetGroupNotificationDetails(out PubCLMgrGroupNotificationDetails pDetails) => throw new NotSupportedException();
         void IClientLineMgr2.PickupGroupNotificationCall(int LineNumber) => throw new NotSupportedException();
         void IClientLineMgr2.GetNamekeyStates(int iSizeOfArray, out CLMgrNameKeyStates piStates) => throw new NotSupportedException();
         void IClientLineMgr2.GetNamekeyState(int iNameKey, out CLMgrNameKeyStates piState) => throw new NotSupportedException();
@@ -144,7 +144,7 @@ namespace CLMgrLineManager
             void IClientLine2.GetState(out CLMgrLineStates piState) => piState = State;
             void IClientLineEx2.GetDetailsEx2(out CLMgrLineDetailsEx2 pDetails) => pDetails = Details;
 
-            void IClientLineEx2.GetLastCallDetailsEx(out CLMgrCallDetailsEx pDetails) => throw new NotSupportedException();
+            void IClientLineEx2.GetLastCallDetailsEx(out PubCLMgrCallDetailsEx pDetails) => throw new NotSupportedException();
             void IClientLine2.HookOff() => throw new NotSupportedException();
             void IClientLine2.HookOn() => throw new NotSupportedException();
             void IClientLine2.PressHook() => throw new NotSupportedException();
@@ -155,8 +155,8 @@ namespace CLMgrLineManager
             void IClientLine2.JoinConference(IClientLine2 pIConferenceLine) => throw new NotSupportedException();
             void IClientLine2.TransferCall(IClientLine2 pITargetLine) => throw new NotSupportedException();
             void IClientLine2.ForwardCall(string dialstring) => throw new NotSupportedException();
-            void IClientLine2.GetDetails(out CLMgrLineDetails pDetails) => throw new NotSupportedException();
-            void IClientLine2.GetLastCallDetails(out CLMgrCallDetails pDetails) => throw new NotSupportedException();
+            void IClientLine2.GetDetails(out __MIDL___MIDL_itf_CLMgr_0000_0000_0001 pDetails) => throw new NotSupportedException();
+            void IClientLine2.GetLastCallDetails(out PubCLMgrCallDetails pDetails) => throw new NotSupportedException();
         }
     }
 }
