@@ -6,7 +6,7 @@
  * a run becomes a task that passes connecting -> running -> finished as time goes by, and its
  * revision output reports the script, device and parameters of the request. The script catalogue
  * of the organisation is given on the command line.
- * Start: F4SD-Stub-AgentApi.exe --port N --clientid ID --clientsecret SECRET [--org CODE] [--scripts "ID=NAME[:user],..."] [--lifetime SECONDS]
+ * Start: F4SD-Stub-AgentApi.exe --port N --clientid ID --clientsecret SECRET [--org CODE] [--scripts "ID=NAME[:user],..."]
  * LogonUrl is http://127.0.0.1:N/ and ApiUrl is http://127.0.0.1:N/api.
  */
 using Newtonsoft.Json.Linq;
@@ -33,10 +33,11 @@ namespace F4SD.Stubs
         }
 
         private static readonly TimeSpan StepTime = TimeSpan.FromMilliseconds(300);
+        private const int TokenLifetimeSeconds = 3600;
 
         private readonly cStubHttpServer server;
         private readonly string clientId, clientSecret;
-        private readonly int orgCode, lifetimeSeconds;
+        private readonly int orgCode;
         private readonly Dictionary<int, Tuple<string, int>> scripts = new Dictionary<int, Tuple<string, int>>();
         private readonly ConcurrentDictionary<string, DateTime> tokens = new ConcurrentDictionary<string, DateTime>();
         private readonly ConcurrentDictionary<int, DateTime> deviceActions = new ConcurrentDictionary<int, DateTime>();
@@ -48,12 +49,11 @@ namespace F4SD.Stubs
         public string LogonUrl => server.BaseUrl;
         public string ApiUrl => server.BaseUrl + "api";
 
-        public cAgentApiStub(int port, string clientId, string clientSecret, int orgCode, string scriptList, int lifetimeSeconds = 3600)
+        public cAgentApiStub(int port, string clientId, string clientSecret, int orgCode, string scriptList)
         {
             this.clientId = clientId;
             this.clientSecret = clientSecret;
             this.orgCode = orgCode;
-            this.lifetimeSeconds = lifetimeSeconds;
             foreach (string entry in (scriptList ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string[] idName = entry.Split(new[] { '=' }, 2);
@@ -67,7 +67,7 @@ namespace F4SD.Stubs
         public static void Main(string[] args)
         {
             var stub = new cAgentApiStub(int.Parse(cStubHttpServer.Arg(args, "port", "5002")), cStubHttpServer.Arg(args, "clientid", "f4sd"), cStubHttpServer.Arg(args, "clientsecret", ""),
-                int.Parse(cStubHttpServer.Arg(args, "org", "1")), cStubHttpServer.Arg(args, "scripts"), int.Parse(cStubHttpServer.Arg(args, "lifetime", "3600")));
+                int.Parse(cStubHttpServer.Arg(args, "org", "1")), cStubHttpServer.Arg(args, "scripts"));
             cStubHttpServer.RunUntilEnded("Agent API", stub.server);
         }
 
@@ -77,7 +77,7 @@ namespace F4SD.Stubs
 
         private DateTime Touch(int deviceCode) => deviceActions[deviceCode] = DateTime.UtcNow;
 
-        private object Script(int code) => new { code, name = scripts[code].Item1, description = scripts[code].Item1, type = scripts[code].Item2, orgCode, createDate = DateTime.UtcNow, lastUpdate = DateTime.UtcNow, level = scripts[code].Item2 == 2 ? 1 : 0, version = 1, isShared = false };
+        private object Script(int code) => new { code, name = scripts[code].Item1, type = scripts[code].Item2, level = scripts[code].Item2 == 2 ? 1 : 0 };
 
         /// <summary>Task status of a run (agent numbering): 1 connecting, 4 running, 2 finished, 6 canceled.</summary>
         private static int TaskStatus(cRun run)
@@ -93,7 +93,7 @@ namespace F4SD.Stubs
             int status = taskStatus == 2 ? 1 : taskStatus == 6 ? 3 : 5;
             var values = new JObject { ["script"] = scripts[run.ScriptCode].Item1, ["deviceCode"] = run.DeviceCode, ["deviceAccountCode"] = run.AccountCode, ["parameters"] = run.Parameters };
             string output = taskStatus == 2 ? "###STARTF4SDDATA###" + new JObject { ["ResultCode"] = 1, ["Values"] = values }.ToString(Newtonsoft.Json.Formatting.None) + "###ENDF4SDDATA###" : "";
-            return new { code = run.RevisionCode, account = run.AccountCode?.ToString(), device = run.DeviceCode.ToString(), script = scripts[run.ScriptCode].Item1, createDate = run.Created, status, output, measures = new object[0] };
+            return new { status, output };
         }
 
         private Task Handle(HttpListenerContext context)
@@ -110,8 +110,8 @@ namespace F4SD.Stubs
                     return Task.CompletedTask;
                 }
                 string token = Guid.NewGuid().ToString("N");
-                tokens[token] = DateTime.UtcNow.AddSeconds(lifetimeSeconds);
-                cStubHttpServer.Json(context, new { access_token = token, expires_in = lifetimeSeconds, token_type = "Bearer" });
+                tokens[token] = DateTime.UtcNow.AddSeconds(TokenLifetimeSeconds);
+                cStubHttpServer.Json(context, new { access_token = token, expires_in = TokenLifetimeSeconds, token_type = "Bearer" });
                 return Task.CompletedTask;
             }
 
@@ -203,15 +203,6 @@ namespace F4SD.Stubs
                             }
                         }
                         cStubHttpServer.Json(context, results);
-                        break;
-                    }
-                case "GET revision":
-                    {
-                        int? device = cStubHttpServer.QueryInt(context, "deviceCode"), account = cStubHttpServer.QueryInt(context, "deviceAccountCode");
-                        DateTime from = DateTime.TryParse(cStubHttpServer.Query(context, "from"), out DateTime f) ? f.ToUniversalTime() : DateTime.MinValue;
-                        DateTime to = DateTime.TryParse(cStubHttpServer.Query(context, "to"), out DateTime t) ? t.ToUniversalTime() : DateTime.MaxValue;
-                        cStubHttpServer.Json(context, runs.Values.Where(run => queryOrg == orgCode && (device == null || run.DeviceCode == device) && (account == null || run.AccountCode == account) && run.Created >= from && run.Created <= to)
-                            .OrderBy(run => run.RevisionCode).Select(Revision).ToList());
                         break;
                     }
                 case "GET revision/#/output":

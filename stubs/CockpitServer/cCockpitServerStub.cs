@@ -171,12 +171,10 @@ namespace F4SD.Stubs
                     cStubHttpServer.Json(context, cockpitConfiguration.agentApiConfiguration);
                     return;
                 case "GET connectioninfo":
-                    string configFolder = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Config");
                     cStubHttpServer.Json(context, new cFasdApiConnectionInfo()
                     {
                         ServerVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString(),
                         MinCockpitVersion = "1.0.0.0",
-                        ConfigRevision = Directory.Exists(configFolder) ? (ulong)Directory.GetFiles(configFolder).Max(file => File.GetLastWriteTimeUtc(file).Ticks) : 0,
                         SupportAuthorisation = true
                     });
                     return;

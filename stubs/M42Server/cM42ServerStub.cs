@@ -4,9 +4,9 @@
  * command line:
  *   GET  m42Services/api/login/win          Basic logon of the account -> redirect URI carrying an access token
  *   POST M42Services/api/ApiToken/GenerateAccessTokenFromApiToken   bearer = API token -> access token and lifetime
- *   GET  m42Services/api/userinfo           Basic logon or an issued access token -> the account's user info
+ *   GET  m42Services/api/userinfo           Basic logon or an issued access token -> the account's id
  * Access tokens are JWT-shaped (payload with unique_name, exp, nbf), issued per logon and valid for
- * the lifetime given on the command line. Start: F4SD-Stub-M42Server.exe --port N --user NAME --password PW [--apitoken TOKEN] [--lifetime SECONDS]
+ * an hour. Start: F4SD-Stub-M42Server.exe --port N --user NAME --password PW [--apitoken TOKEN]
  */
 using Newtonsoft.Json;
 using System;
@@ -22,24 +22,23 @@ namespace F4SD.Stubs
     {
         private readonly cStubHttpServer server;
         private readonly string user, password, apiToken;
-        private readonly int lifetimeSeconds;
+        private const int lifetimeSeconds = 3600;
         private readonly ConcurrentDictionary<string, DateTime> issuedTokens = new ConcurrentDictionary<string, DateTime>();
 
         public string Server => "127.0.0.1:" + server.Port;
 
-        public cM42ServerStub(int port, string user, string password, string apiToken = null, int lifetimeSeconds = 3600)
+        public cM42ServerStub(int port, string user, string password, string apiToken = null)
         {
             this.user = user;
             this.password = password;
             this.apiToken = apiToken;
-            this.lifetimeSeconds = lifetimeSeconds;
             server = new cStubHttpServer(port, Handle);
         }
 
         public static void Main(string[] args)
         {
             var stub = new cM42ServerStub(int.Parse(cStubHttpServer.Arg(args, "port", "5003")), cStubHttpServer.Arg(args, "user", Environment.UserName),
-                cStubHttpServer.Arg(args, "password", ""), cStubHttpServer.Arg(args, "apitoken"), int.Parse(cStubHttpServer.Arg(args, "lifetime", "3600")));
+                cStubHttpServer.Arg(args, "password", ""), cStubHttpServer.Arg(args, "apitoken"));
             cStubHttpServer.RunUntilEnded("M42 server", stub.server);
         }
 
@@ -53,7 +52,7 @@ namespace F4SD.Stubs
             var expires = now.AddSeconds(lifetimeSeconds);
             // header of 27 bytes: its base64 form needs no padding
             string header = Base64("{\"typ\":\"JWT\",\"alg\":\"HS256\"}");
-            string payload = Base64(JsonConvert.SerializeObject(new { unique_name = user, nameid = user, UserObjectId = UserId, exp = expires.ToUnixTimeSeconds(), nbf = now.ToUnixTimeSeconds(), iss = "M42", aud = "M42" }));
+            string payload = Base64(JsonConvert.SerializeObject(new { unique_name = user, UserObjectId = UserId, exp = expires.ToUnixTimeSeconds(), nbf = now.ToUnixTimeSeconds() }));
             string signature;
             using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(password + apiToken)))
                 signature = Convert.ToBase64String(hmac.ComputeHash(Encoding.UTF8.GetBytes(header + "." + payload))).TrimEnd('=').Replace('+', '-').Replace('/', '_');
@@ -111,10 +110,7 @@ namespace F4SD.Stubs
                     if (!IsAccount(context) && !HasValidToken(context))
                         Challenge(context);
                     else
-                    {
-                        string[] names = user.Split(new[] { '.', ' ' }, 2);
-                        cStubHttpServer.Json(context, new { Id = UserId, ObjectID = UserId, FirstName = names[0], LastName = names.Length > 1 ? names[1] : "", State = 1 });
-                    }
+                        cStubHttpServer.Json(context, new { Id = UserId });
                     break;
                 default:
                     cStubHttpServer.Reply(context, 404);
