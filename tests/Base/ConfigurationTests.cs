@@ -48,7 +48,8 @@ namespace F4SD.Tests.Base
             var wrongRoot = cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.copyTemplates, "<Other/>");
             Assert.False(wrongRoot.IsValid);
         }
-            [Fact]
+
+        [Fact]
         public void HealthCardConfigurationFromAStringKeepsOnlyCompleteCards()
         {
             const string card = @"<HealthCard Name=""{0}"" InformationClass=""User Computer"">{1}
