@@ -4,7 +4,7 @@ using Xunit;
 
 namespace F4SD.Tests.Base
 {
-    public enum TestMode { Off, Slow, Fast }
+    public enum TestMode { Off, Default = Off, Slow, Fast }
 
     public class TestSubSettings
     {

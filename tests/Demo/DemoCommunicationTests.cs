@@ -135,11 +135,10 @@ namespace F4SD.Tests.Demo
         [Fact]
         public async Task ConfigurationsLoadFromTheShippedFilesWithTheDemoQuickActionsAdded()
         {
-            // The loader keeps a user copy of each file in the program's data folder, which the
-            // program's log start creates; old copies would be read before the shipped files.
+            // As on a fresh machine: the loader keeps a user copy of each file in the program's data
+            // folder, which it makes where no installer did.
             string userFolder = Path.GetDirectoryName(cLogManagerFile.GetDefaultPath(true, null, "Test.txt", ""));
-            Directory.CreateDirectory(userFolder);
-            foreach (var file in Directory.GetFiles(userFolder, "F4SD-*-Configuration.xml")) File.Delete(file);
+            if (Directory.Exists(userFolder)) Directory.Delete(userFolder, true);
             var demo = new cFasdCockpitCommunicationDemo();
 
             var quickActions = (cFasdQuickActionConfig)await demo.GetConfiguration(enumFasdConfigurationType.quickActions);
@@ -156,6 +155,14 @@ namespace F4SD.Tests.Demo
 
             var copyTemplates = (cFasdCopyTemplateConfiguration)await demo.GetConfiguration(enumFasdConfigurationType.copyTemplates);
             Assert.Equal("User", copyTemplates.CopyTemplates.DefaultTemplate.Name);
+        }
+
+        [Fact]
+        public async Task DemoConnectionAsksForTheLogonThatGivesTheTicketRoles()
+        {
+            var demo = new cFasdCockpitCommunicationDemo();
+            Assert.True((await demo.CheckConnection(new Version(2, 4, 4))).ApiConnectionInfo.SupportAuthorisation);
+            Assert.Contains("Cockpit.TicketAgent", (await demo.WinLogon()).Roles);
         }
 
         [Fact]

@@ -322,15 +322,13 @@ namespace LORDALIX.Configuration
             if (strVal == null)
                 return false;
             var _allSubTypeVals = Enum.GetValues(objType);
-            int _iVal = 0;
             foreach (var _subTypeVal in _allSubTypeVals)
             {
                 if (_subTypeVal.ToString().ToUpperInvariant() == strVal.ToUpperInvariant())
                 {
-                    Value = _iVal;
+                    Value = Convert.ToInt32(_subTypeVal);
                     return true;
                 }
-                _iVal++;
             }
             return false;
         }

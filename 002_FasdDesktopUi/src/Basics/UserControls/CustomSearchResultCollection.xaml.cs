@@ -33,8 +33,12 @@ namespace FasdDesktopUi.Basics.UserControls
             set
             {
                 searchResults = value;
+                // New results replace the loading entry and a relation choice still on screen.
                 if (value?.Results != null)
+                {
                     loadingStatusText = null;
+                    searchRelations = null;
+                }
                 DrawItems();
             }
         }

@@ -37,6 +37,10 @@ public partial class TimerView : UserControl
     private static Dictionary<string, object> finalWorkingTimes = [];
     private static DispatcherTimer timer;
     /// <summary>
+    /// The slim and the details page each hold a TimerView; the one timer shows its count in all.
+    /// </summary>
+    private static readonly List<TimerView> views = new();
+    /// <summary>
     /// Counts timer ticks rather than wall-clock time, so it stops growing while the timer is
     /// stopped.
     /// </summary>
@@ -79,7 +83,7 @@ public partial class TimerView : UserControl
         {
             endTimes?.Add(DateTime.UtcNow);
             timer?.Stop();
-            this.UpdateTimerControl();
+            UpdateTimerControl();
         }
         catch (Exception ex) { LORDALIX.Logging.cLogManager.LogException(ex); }
     }
@@ -91,16 +95,17 @@ public partial class TimerView : UserControl
             // Reset runs before the timer is created, so the shared lists and the counter start
             // empty for each new view.
             ResetTimer();
-            // Replaces the shared timer; the callback captures this instance, so ticks update the
-            // newest view's text, and this constructor also starts the timer.
-            TimerView.timer = new DispatcherTimer(
+            views.Add(this);
+            // The shared timer is made once, by the first view, and this constructor also starts
+            // it; each tick counts one second and updates the text of every view.
+            TimerView.timer ??= new DispatcherTimer(
                 interval: TimeSpan.FromSeconds(1),
                 priority: DispatcherPriority.Loaded,
                 callback: (s, args) =>
                 {
                     try
                     {
-                        this.UpdateTimerControl();
+                        UpdateTimerControl();
                     }
                     catch
                     {
@@ -111,13 +116,14 @@ public partial class TimerView : UserControl
         catch (Exception ex) { LORDALIX.Logging.cLogManager.LogException(ex); }
     }
 
-    private void UpdateTimerControl()
+    private static void UpdateTimerControl()
     {
         try
         {
             // The text shows the count before the increment, so the first tick after a reset shows
             // 00:00:00; the hh format drops whole days.
-            this.TimerControl.Text = elapsedTime.ToString(@"hh\:mm\:ss");
+            foreach (var view in views)
+                view.TimerControl.Text = elapsedTime.ToString(@"hh\:mm\:ss");
             elapsedTime = elapsedTime.Add(TimeSpan.FromSeconds(1));
         }
         catch (Exception ex) { LORDALIX.Logging.cLogManager.LogException(ex); }

@@ -58,6 +58,7 @@ namespace FasdDesktopUi.Pages.PausePage
 
                 img.BeginInit();
                 img.UriSource = new Uri("pack://application:,,,/Resources/F4SD_logo_forward.gif");
+                img.EndInit();
                 ImageBehavior.SetAnimatedSource(HeroGif, img);
 
                 // The window stays open for 700 ms while the forward animation shows, and the

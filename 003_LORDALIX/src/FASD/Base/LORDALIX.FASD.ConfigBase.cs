@@ -118,6 +118,7 @@ namespace LORDALIX.FASD.Base
 							NewLineOnAttributes = false,
 							Encoding = Encoding.UTF8
 						};
+						Directory.CreateDirectory(Path.GetDirectoryName(locUserConfig.FullPath));
 						using (var xmlWriter = XmlWriter.Create(locUserConfig.FullPath, xmlWriterSettings))
 						{
 							configRoot.OwnerDocument.Save(xmlWriter);

@@ -86,11 +86,15 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             typeof(DetailsPageDataHistorySection),
             new PropertyMetadata(false));
 
+        /// <summary>
+        /// Collapsed, the section shows only its first ShownValueColumnsCount value columns; see
+        /// ApplyHorizontalCollapse.
+        /// </summary>
         public static readonly DependencyProperty IsHorizontalCollapsedProperty = DependencyProperty.Register(
             "IsHorizontalCollapsed",
             typeof(bool),
             typeof(DetailsPageDataHistorySection),
-            new PropertyMetadata(true));
+            new PropertyMetadata(true, (d, e) => (d as DetailsPageDataHistorySection)?.ApplyHorizontalCollapse()));
 
         /// <summary>
         /// Bubbling event raised by mouse-up or touch-down on the collapse icon; the section does
@@ -425,11 +429,24 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                         cLogManager.LogException(exception);
                     }
                 }
+
+                ApplyHorizontalCollapse();
             }
             catch (Exception exception)
             {
                 cLogManager.LogException(exception);
             }
+        }
+
+        /// <summary>
+        /// Shows the value columns that hold data, only the first ShownValueColumnsCount of them
+        /// while the section is horizontally collapsed.
+        /// </summary>
+        private void ApplyHorizontalCollapse()
+        {
+            var dataColumnCount = HistoryData?.ValueColumns?.Count ?? 0;
+            for (var columnIndex = 0; columnIndex < ValueColumns.Count; columnIndex++)
+                ValueColumns[columnIndex].Visibility = columnIndex < dataColumnCount && (!IsHorizontalCollapsed || columnIndex < ShownValueColumnsCount) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         /// <summary>

@@ -771,7 +771,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		{
 			try
 			{
-				var result = CustomMessageBox.CustomMessageBox.Show("Do you really want to undo changes?\nAll changes will get lost.", "Undo changes", enumHealthCardStateLevel.Bad, Window.GetWindow(this));
+				var result = CustomMessageBox.CustomMessageBox.Show("Do you really want to undo changes?\nAll changes will get lost.", "Undo changes", enumHealthCardStateLevel.Bad, Window.GetWindow(this), HasYesNoButtons: true);
 				if (result == true)
 				{
 					this.dataProvider.HealthCardDataHelper.IsInEditMode = false;

@@ -115,7 +115,8 @@ namespace LORDALIX.FASD.Cockpit.Communication
                     ApiConnectionInfo = new cFasdApiConnectionInfo
                     {
                         ServerVersion = "1.0.0.0",
-                        MinCockpitVersion = "0.0.0.0"
+                        MinCockpitVersion = "0.0.0.0",
+                        SupportAuthorisation = true
                     }
                 });
             }
