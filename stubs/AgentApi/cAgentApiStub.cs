@@ -4,7 +4,8 @@
  * cAgentApiHelper calls below <ApiUrl>/lordalix/: endpoint status, direct connections, data
  * actualization, scripts, script runs with their tasks and revisions. No machine is commanded:
  * a run becomes a task that passes connecting -> running -> finished as time goes by, and its
- * revision output reports the script, device and parameters of the request. The script catalogue
+ * revision output, answered once the task has ended, reports the script, device and parameters of
+ * the request. The script catalogue
  * of the organisation is given on the command line.
  * Start: F4SD-Stub-AgentApi.exe --port N --clientid ID --clientsecret SECRET [--org CODE] [--scripts "ID=NAME[:user],..."]
  * LogonUrl is http://127.0.0.1:N/ and ApiUrl is http://127.0.0.1:N/api.
@@ -87,13 +88,16 @@ namespace F4SD.Stubs
             return age < StepTime ? 1 : age < StepTime + StepTime ? 4 : 2;
         }
 
-        private object Revision(cRun run)
+        /// <summary>Answers the revision once its task has ended (finished or canceled).</summary>
+        private async Task Revision(HttpListenerContext context, cRun run)
         {
-            int taskStatus = TaskStatus(run);
-            int status = taskStatus == 2 ? 1 : taskStatus == 6 ? 3 : 5;
+            int taskStatus;
+            while ((taskStatus = TaskStatus(run)) != 2 && taskStatus != 6)
+                await Task.Delay(50);
+            int status = taskStatus == 2 ? 1 : 3;
             var values = new JObject { ["script"] = scripts[run.ScriptCode].Item1, ["deviceCode"] = run.DeviceCode, ["deviceAccountCode"] = run.AccountCode, ["parameters"] = run.Parameters };
             string output = taskStatus == 2 ? "###STARTF4SDDATA###" + new JObject { ["ResultCode"] = 1, ["Values"] = values }.ToString(Newtonsoft.Json.Formatting.None) + "###ENDF4SDDATA###" : "";
-            return new { status, output };
+            cStubHttpServer.Json(context, new { status, output });
         }
 
         private Task Handle(HttpListenerContext context)
@@ -211,7 +215,7 @@ namespace F4SD.Stubs
                         if (run == null || queryOrg != orgCode)
                             cStubHttpServer.Reply(context, 404);
                         else
-                            cStubHttpServer.Json(context, Revision(run));
+                            return Revision(context, run);
                         break;
                     }
                 case "GET tasks/#/status":

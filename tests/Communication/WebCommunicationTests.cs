@@ -242,13 +242,25 @@ namespace F4SD.Tests.Communication
         }
 
         [Fact]
+        public async Task ShippedRemoteQuickActionsStayEnabledWithTheInformationClassesOfTheirScripts()
+        {
+            // as the program starts: the server's configurations, then the agent's script catalogue
+            cFasdCockpitCommunicationBase.Instance = web;
+            Assert.True(await FasdDesktopUi.cFasdCockpitConfig.Instance.LoadConfigFilesAsync(web));
+            Assert.True(await FasdDesktopUi.cFasdCockpitConfig.Instance.CheckAgentScriptAvailability());
+            var quickActions = cF4SDCockpitXmlConfig.Instance.QuickActionConfig.F4SDQuickActions.QuickActions;
+            Assert.Equal(new List<enumFasdInformationClass> { enumFasdInformationClass.Computer }, quickActions["Clear DNS cache"].InformationClasses);
+            Assert.Equal(new List<enumFasdInformationClass> { enumFasdInformationClass.Computer, enumFasdInformationClass.User }, quickActions["Show printers"].InformationClasses);
+        }
+
+        [Fact]
         public async Task AgentScriptRunsToItsRevisionOrIsCanceled()
         {
             var info = await web.RunAgentScript(new cF4sdQuickActionRemoteUser(null, null) { AgentScriptId = 11 }, 7, 2007, null, "-Flush");
+            // as the remote quick action does: the revision is asked for once the script runs
             var status = enumQuickActionStatus.Unknown;
-            for (int i = 0; i < 30 && status != enumQuickActionStatus.Finished; i++, await Task.Delay(100))
+            for (int i = 0; i < 30 && status != enumQuickActionStatus.Running && status != enumQuickActionStatus.Finished; i++, await Task.Delay(100))
                 status = await web.GetAgentQuickActionStatus(info.TaskId);
-            Assert.Equal(enumQuickActionStatus.Finished, status);
             var revision = await web.GetAgentRevision(info.RevisionId, 7);
             Assert.Equal(enumQuickActionRevisionStatus.finishedSuccessfull, revision.Status);
             Assert.Contains("-Flush", revision.OutputText);

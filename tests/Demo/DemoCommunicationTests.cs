@@ -145,6 +145,8 @@ namespace F4SD.Tests.Demo
             Assert.True(quickActions.IsValid);
             var diskCleanup = (cDemoQuickAction)quickActions.F4SDQuickActions.QuickActions["Disk cleanup"];
             Assert.Equal(enumQuickActionSuccess.successfull, diskCleanup.QuickActionRevision.Output.ResultCode);
+            Assert.Equal(new[] { "ActionChained", "LocalCmd", "LocalScript", "RemoteComputer", "RemoteUser", "WebRequest" },
+                quickActions.F4SDQuickActions.QuickActions.Values.Where(q => !(q is cDemoQuickAction)).Select(q => q.GetTypeName()).OrderBy(n => n));
 
             var healthCards = (cF4SDHealthCardConfig)await demo.GetConfiguration(enumFasdConfigurationType.healthCard);
             Assert.Equal(new[] { "User", "Computer", "Ticket" }, healthCards.HealthCards.Keys);

@@ -171,7 +171,9 @@ namespace FasdDesktopUi.Basics.UiActions
                     DataProvider.QuickActionProtocollHelper.AddQuickActionResultToProtocoll(Name, DemoQuickAction, true, quickActionOutput, StatusMonitor.MeasureValues);
                 }
 
-                cQuickActionStatusMonitorModel.cQuickActionStep.SetQuickActionStepStatuses(StatusMonitor.QuickActionData.ActionSteps, DemoQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.running, enumQuickActionRevisionStatus.Running);
+                // The run reached its end: both steps show as finished.
+                cQuickActionStatusMonitorModel.cQuickActionStep.SetQuickActionStepStatuses(StatusMonitor.QuickActionData.ActionSteps, DemoQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.connectingToClient, enumQuickActionRevisionStatus.finishedSuccessfully);
+                cQuickActionStatusMonitorModel.cQuickActionStep.SetQuickActionStepStatuses(StatusMonitor.QuickActionData.ActionSteps, DemoQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.running, enumQuickActionRevisionStatus.finishedSuccessfully);
                 return result;
             }
 

@@ -794,8 +794,8 @@ namespace FasdDesktopUi.Basics.UserControls
 		}
 
 		/// <summary>
-		/// A new model rebuilds the step rows, hides the copy button until a run finishes, and
-		/// re-enables the parameter section that RunQuickAction disables.
+		/// A new model rebuilds the step rows, hides the copy button until a run finishes, hands its
+		/// parameters to the parameter section and re-enables it, as RunQuickAction disables it.
 		/// </summary>
 		private static void QuickActionDataChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -806,6 +806,7 @@ namespace FasdDesktopUi.Basics.UserControls
 				statusUc.SetQuickActionCompletionSteps(quickActionData.ActionSteps);
 				
 				statusUc.CopyButton.Visibility = Visibility.Collapsed;
+				statusUc.AdjustableParameterSectionUc.AdjustableParameters = quickActionData.QuickActionParameters;
 				statusUc.AdjustableParameterSectionUc.ToggleIsActive(true);
 				
 			}
