@@ -81,6 +81,30 @@ namespace F4SD.Tests.Demo
         }
 
         [Fact]
+        public async Task CaseOfAUserWithHisComputerGetsTheUsersRecordWithTicketsAndPickLists()
+        {
+            var demo = new cFasdCockpitCommunicationDemo();
+            var identities = new List<cF4sdIdentityEntry>
+            {
+                new cF4sdIdentityEntry { Id = CarlKlein, Class = enumFasdInformationClass.User },
+                new cF4sdIdentityEntry { Id = Guid.Parse("2cc166cf-f1f1-4473-a7cd-0471e088ca3c"), Class = enumFasdInformationClass.Computer }
+            };
+            var data = await demo.GetHealthCardData(new cF4sdHealthCardRawDataRequest { Identities = identities });
+
+            Assert.Equal("Carl Klein", data.Tables["agnt-user"].Columns["FullName"].Values.Single());
+            Assert.All(new[] { "M42Wpm-Pickup-ActivityErrorType", "M42Wpm-Pickup-ObjectStateReason", "M42Wpm-Ticket-Persons", "M42Wpm-Ticket-Roles", "M42Wpm-Ticket-CloseCase-Services", "M42Wpm-Ticket-QuickCalls" },
+                table => Assert.NotEmpty(data.Tables[table].Columns["id"].Values));
+            // The close and hold dialogs take integer ids; the hold dialog keeps reasons of state 203 in state group 7.
+            var reasons = data.Tables["M42Wpm-Pickup-ObjectStateReason"].Columns;
+            Assert.All(data.Tables["M42Wpm-Pickup-ActivityErrorType"].Columns["id"].Values.Concat(reasons["id"].Values), id => Assert.True(int.TryParse(id.ToString(), out _)));
+            Assert.All(reasons["state"].Values.Zip(reasons["stategroup"].Values, (state, group) => $"{state}/{group}"), reason => Assert.Equal("203/7", reason));
+
+            identities.Add(new cF4sdIdentityEntry { Id = OpenTicket, Class = enumFasdInformationClass.Ticket });
+            var ticket = await demo.GetHealthCardData(new cF4sdHealthCardRawDataRequest { Identities = identities });
+            Assert.Equal("INC00473", ticket.Tables["M42Wpm-Tickets"].Columns["name"].Values.Single());
+        }
+
+        [Fact]
         public async Task DetailsDataIsTheRecordsDetailsTables()
         {
             var demo = new cFasdCockpitCommunicationDemo();

@@ -816,9 +816,12 @@ namespace LORDALIX.FASD.Cockpit.Communication
             {
                 // The 250 ms delay stands in for a server round trip.
                 await Task.Delay(250);
-                // Picks the first sample record whose SampleDataId matches any requested identity.
-                // With no match an empty raw-data object comes back and no background load starts.
-                cF4SDHealthCardJsonRawData data = SampleData.FirstOrDefault(data => requestData.Identities.Any(identity => identity.Id == data.SampleDataId));
+                // Picks the record of the user identity, else the first sample record whose
+                // SampleDataId matches any requested identity, so a user's case with his computer
+                // gets the user's record. With no match an empty raw-data object comes back and no
+                // background load starts.
+                cF4SDHealthCardJsonRawData data = SampleData.OrderByDescending(data => requestData.Identities.Any(identity => identity.Class == enumFasdInformationClass.User && identity.Id == data.SampleDataId))
+                    .FirstOrDefault(data => requestData.Identities.Any(identity => identity.Id == data.SampleDataId));
 
                 if (data == null)
                 {
