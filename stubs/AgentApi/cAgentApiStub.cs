@@ -5,8 +5,7 @@
  * actualization, scripts, script runs with their tasks and revisions. No machine is commanded:
  * a run becomes a task that passes connecting -> running -> finished as time goes by, and its
  * revision output, answered once the task has ended, reports the script, device and parameters of
- * the request. The script catalogue
- * of the organisation is given on the command line.
+ * the request. The script catalogue of the organisation is given on the command line.
  * Start: F4SD-Stub-AgentApi.exe --port N --clientid ID --clientsecret SECRET [--org CODE] [--scripts "ID=NAME[:user],..."]
  * LogonUrl is http://127.0.0.1:N/ and ApiUrl is http://127.0.0.1:N/api.
  */

@@ -94,7 +94,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             "IsHorizontalCollapsed",
             typeof(bool),
             typeof(DetailsPageDataHistorySection),
-            new PropertyMetadata(true, (d, e) => (d as DetailsPageDataHistorySection)?.ApplyHorizontalCollapse()));
+            new PropertyMetadata(true, IsHorizontalCollapsedChangedCallback));
 
         /// <summary>
         /// Bubbling event raised by mouse-up or touch-down on the collapse icon; the section does
@@ -262,6 +262,13 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         {
             get => (bool)GetValue(IsVerticalExpandLockedProperty);
             set => SetValue(IsVerticalExpandLockedProperty, value);
+        }
+
+        private static void IsHorizontalCollapsedChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (!(d is DetailsPageDataHistorySection dh)) return;
+
+            dh.ApplyHorizontalCollapse();
         }
 
         public bool IsHorizontalCollapsed

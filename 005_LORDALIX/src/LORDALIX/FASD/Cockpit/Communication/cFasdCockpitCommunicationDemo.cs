@@ -821,8 +821,8 @@ namespace LORDALIX.FASD.Cockpit.Communication
                 // SampleDataId matches any requested identity, so a user's case with his computer
                 // gets the user's record. With no match an empty raw-data object comes back and no
                 // background load starts.
-                cF4SDHealthCardJsonRawData data = SampleData.OrderByDescending(data => requestData.Identities.Any(identity => identity.Class == enumFasdInformationClass.User && identity.Id == data.SampleDataId))
-                    .FirstOrDefault(data => requestData.Identities.Any(identity => identity.Id == data.SampleDataId));
+                cF4SDHealthCardJsonRawData data = SampleData.FirstOrDefault(data => requestData.Identities.Any(identity => identity.Class == enumFasdInformationClass.User && identity.Id == data.SampleDataId))
+                    ?? SampleData.FirstOrDefault(data => requestData.Identities.Any(identity => identity.Id == data.SampleDataId));
 
                 if (data == null)
                 {
