@@ -109,6 +109,7 @@ namespace FasdDesktopUi.Basics.UserControls.AdaptableIcon
                 {
                     Command.Execute(CommandParameter);
                 }
+                e.Handled = true;
             }
             catch (Exception ex)
             {
