@@ -84,6 +84,11 @@ namespace FasdDesktopUi
                         return;
                     }
                 }
+                catch (AbandonedMutexException)
+                {
+                    // the previous instance ended without releasing the mutex, we own it now
+                    cLogManager.LogEntry("Application mutex was abandoned by a previous instance, continuing...");
+                }
                 catch (Exception ex)
                 {
                     cLogManager.LogEntry("Cannot create application mutex, exiting...", LogLevels.Fatal);
