@@ -36,10 +36,14 @@ namespace FasdDesktopUi.Basics
                     try
                     {
                         cBrowser browser = new cBrowser("", "", "");
-                        RegistryKey browserKey = browserKeys.OpenSubKey(browserName);
-                        browser.Name = (string)browserKey.GetValue(null);
-                        RegistryKey RegKeyApp = browserKey.OpenSubKey(@"shell\open\command");
-                        browser.Path = RegKeyApp.GetValue(null).ToString().StripQuotes();
+                        using (RegistryKey browserKey = browserKeys.OpenSubKey(browserName))
+                        {
+                            browser.Name = (string)browserKey.GetValue(null);
+                            using (RegistryKey RegKeyApp = browserKey.OpenSubKey(@"shell\open\command"))
+                            {
+                                browser.Path = RegKeyApp.GetValue(null).ToString().StripQuotes();
+                            }
+                        }
                         if (File.Exists(browser.Path))
                         {
                             output.Add(browser);
@@ -65,6 +69,7 @@ namespace FasdDesktopUi.Basics
                         cLogManager.LogException(ex11, LogLevels.Error);
                     }
                 }
+                browserKeys.Dispose();
             }
             catch (Exception ex1)
             {
