@@ -138,12 +138,11 @@ namespace FasdDesktopUi.Basics.Helper
                     return false;
                 }
 
-                this.directConnectionId = directConnectionId.Value;
                 // If Reset ran during the await, the marker is now null. The method then returns
-                // without extending, starting the timer or raising the event, although the id was
-                // already stored.
+                // without storing the id, extending, starting the timer or raising the event.
                 if (this.isTryingToConnectToDevice != agentDeviceId)
                     return true;
+                this.directConnectionId = directConnectionId.Value;
 
                 this.isTryingToConnectToDevice = null;
 
@@ -159,6 +158,7 @@ namespace FasdDesktopUi.Basics.Helper
             }
             catch (Exception ex)
             {
+                this.isTryingToConnectToDevice = null;
                 cLogManager.LogException(ex, LogLevels.Fatal);
             }
 
