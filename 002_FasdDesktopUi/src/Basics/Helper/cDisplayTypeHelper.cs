@@ -342,9 +342,9 @@ namespace FasdDesktopUi.Basics.Helper {
 					return string.Empty;
 				}
 
-				if (rawVal < 1e-9) { return rawVal.ToString("0") + " nHz"; }
-				if (rawVal < 1e-6) { return rawVal.ToString("0") + " µHz"; }
-				if (rawVal < 1e-3) { return rawVal.ToString("0") + " mHz"; }
+				if (rawVal > 0 && rawVal < 1e-6) { return (rawVal * 1e+9).ToString("0") + " nHz"; }
+				if (rawVal > 0 && rawVal < 1e-3) { return (rawVal * 1e+6).ToString("0") + " µHz"; }
+				if (rawVal > 0 && rawVal < 1) { return (rawVal * 1e+3).ToString("0") + " mHz"; }
 				if (rawVal < 1e+3) { return rawVal.ToString("0") + " Hz"; }
 				// Values from 1000 upward are divided into the matching SI unit with two decimals,
 				// so 2,400,000,000 prints "2.40 GHz". Below 1000, the value prints as a whole
