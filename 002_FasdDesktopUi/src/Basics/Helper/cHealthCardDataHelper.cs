@@ -1127,14 +1127,18 @@ namespace FasdDesktopUi.Basics.Helper
                     switch (subKeyIdentifier) {
                         case "HKEY_LOCAL_MACHINE":
                         case "HKLM":
-                            if (Registry.LocalMachine.OpenSubKey(entryName) == null) {
-                                return enumActionDisplayType.disabled;
+                            using (RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(entryName)) {
+                                if (registryKey == null) {
+                                    return enumActionDisplayType.disabled;
+                                }
                             }
                             break;
                         case "HKEY_CURRENT_USER":
                         case "HKCU":
-                            if (Registry.CurrentUser.OpenSubKey(entryName) == null) {
-                                return enumActionDisplayType.disabled;
+                            using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(entryName)) {
+                                if (registryKey == null) {
+                                    return enumActionDisplayType.disabled;
+                                }
                             }
                             break;
                         default:
@@ -1296,7 +1300,7 @@ namespace FasdDesktopUi.Basics.Helper
                     Values = new Dictionary<string, object> { { databaseInfo.ValueColumn, newValue } }
                 };
 
-                await cFasdCockpitCommunicationBase.Instance.UpdateHealthcardTableData(updateParameters);
+                output = await cFasdCockpitCommunicationBase.Instance.UpdateHealthcardTableData(updateParameters);
             } catch (Exception e) {
                 cLogManager.LogException(e);
             }
@@ -1477,6 +1481,7 @@ namespace FasdDesktopUi.Basics.Helper
                     // unchanged text are kept without asking the server again.
                     if (headingDataDictionary?.TryGetValue(headerValue.InformationClass, out informationClassHeadingData) != true || !informationClassHeadingData.IsOnline || !informationClassHeadingData.HeadingText.Equals(headingText)) {
                         List<cF4sdIdentityEntry> headingIdentities = dataProvider.Identities;
+                        informationClassOnlineStatus = false;
 
                         switch (headerValue.InformationClass) {
                             case enumFasdInformationClass.Computer:
@@ -1820,7 +1825,9 @@ namespace FasdDesktopUi.Basics.Helper
                                             // value. Example: a link pointing to a disk usage
                                             // state is coloured by that state's current value and
                                             // its thresholds.
-                                            stateValue = GetStateValueAt(stateWithThresholds.DatabaseInfo, 0, true);
+                                            if (stateWithThresholds?.DatabaseInfo != null) {
+                                                stateValue = GetStateValueAt(stateWithThresholds.DatabaseInfo, 0, true);
+                                            }
                                         }
 
                                         // Colour is taken for day 0 against the thresholds of the
@@ -3174,7 +3181,7 @@ namespace FasdDesktopUi.Basics.Helper
                     // The opening percent sign is the last one before the token end.
                     labelTokenIndex = substring.LastIndexOf("%");
 
-                    if (labelTokenIndex > 0) {
+                    if (labelTokenIndex >= 0) {
                         // The seven added characters cover ".Label%" or ".Value%". Example: in "a
                         // %X.Value% b" the opening sign is at 2 and the token at 4, giving a
                         // length of 4 + 7 - 2 = 9, i.e. "%X.Value%".
