@@ -131,8 +131,8 @@ public class cQuickActionProtocollHelper
                                                 cQuickActionOutput? quickActionOutput,
                                                 List<cQuickActionMeasureValue>? measureValues)
     {
+        var oldLanguage = cMultiLanguageSupport.CurrentLanguage;
         try {
-            var oldLanguage = cMultiLanguageSupport.CurrentLanguage;
             // When no protocol language is configured, the ?? keeps the current language, so the
             // switch and restore have no effect.
             cMultiLanguageSupport.CurrentLanguage = LORDALIX.FASD.Base.cF4SDCockpitXmlConfig.Instance.HealthCardConfig.ProtocollLanguage ?? oldLanguage;
@@ -184,6 +184,7 @@ public class cQuickActionProtocollHelper
         }
         catch(Exception ex)
         {
+            cMultiLanguageSupport.CurrentLanguage = oldLanguage;
             LORDALIX.Logging.cLogManager.LogException(ex, LORDALIX.Logging.LogLevels.Normal);
         }
 
