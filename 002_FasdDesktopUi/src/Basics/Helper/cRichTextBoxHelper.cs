@@ -62,8 +62,8 @@ public static class cRichTextBoxHelper
     }
 
     /// <summary>
-    /// Only direct Run inlines add text. Text inside spans (Bold, Italic and Hyperlink derive from
-    /// Span) and line breaks is dropped here, unlike in the HTML walk, which descends into spans.
+    /// Run inlines add text at any depth: the walk descends into spans (Bold, Italic and Hyperlink
+    /// derive from Span), and line breaks become newlines.
     /// </summary>
     private static void TraverseParagraphAsUnicode(Paragraph paragraph, StringBuilder stringBuilder)
     {
@@ -71,15 +71,30 @@ public static class cRichTextBoxHelper
             // Iterate through each inline element in the paragraph
             foreach (var inline in paragraph.Inlines)
             {
-                // If the inline element is a Run (text segment)
-                if (inline is Run run)
-                {
-                    stringBuilder.Append(run.Text);
-                }
+                TraverseInlineAsUnicode(inline, stringBuilder);
             }
         }
         catch(Exception ex) {
             cLogManager.LogException(ex, LORDALIX.Logging.LogLevels.Normal);
+        }
+    }
+
+    private static void TraverseInlineAsUnicode(Inline inline, StringBuilder stringBuilder)
+    {
+        if (inline is Run run)
+        {
+            stringBuilder.Append(run.Text);
+        }
+        else if (inline is LineBreak)
+        {
+            stringBuilder.AppendLine();
+        }
+        else if (inline is Span span)
+        {
+            foreach (var spanInline in span.Inlines)
+            {
+                TraverseInlineAsUnicode(spanInline, stringBuilder);
+            }
         }
     }
 
@@ -265,7 +280,7 @@ public static class cRichTextBoxHelper
     {
         try {
             string tagAttributes = string.Empty;
-            string runText = run.Text;
+            string runText = System.Net.WebUtility.HtmlEncode(run.Text);
 
             if (run.FontWeight == FontWeights.Bold)
             {
