@@ -109,7 +109,8 @@ namespace FasdDesktopUi.Basics.Models
                 // Get also used for short interval
                 try
                 {
-                    Microsoft.Win32.RegistryKey? registryKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Registry32).OpenSubKey(@"SOFTWARE\AlveVia GmbH\First Aid Service Desk\Cockpit");
+                    using Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.CurrentUser, Microsoft.Win32.RegistryView.Registry32);
+                    using Microsoft.Win32.RegistryKey? registryKey = baseKey.OpenSubKey(@"SOFTWARE\AlveVia GmbH\First Aid Service Desk\Cockpit");
                     if (registryKey != null
                         && int.TryParse(registryKey.GetValue("DebugConnectionCheck", 0).ToString(), out int debugCheckInterval)
                         && debugCheckInterval > 0)
@@ -125,6 +126,7 @@ namespace FasdDesktopUi.Basics.Models
 
             // Kept so the change event is raised only when this call ends with a different status.
             enumOnlineStatus oldConnectionStatus = ApiConnectionStatus;
+            bool ownsCheck = false;
 
             try
             {
@@ -144,6 +146,7 @@ namespace FasdDesktopUi.Basics.Models
                         return;
                     }
                     IsConnectionStatusCheckRunning = enumCheckRunning.running;
+                    ownsCheck = true;
                 }
 
                 cCheckConnectionResult connectionResult = await cFasdCockpitCommunicationBase.Instance.CheckConnection(new Version(2, 4, 4));
@@ -225,7 +228,8 @@ namespace FasdDesktopUi.Basics.Models
                 if (IsAuthorizationSupported)
                 {
                     // Signs in again when nobody is signed in or when RenewUntil, compared in UTC,
-                    // has passed. Otherwise the status from the switch above stays.
+                    // has passed. Otherwise the status from the switch above stays unless the
+                    // signed-in user lacks the required role.
                     if ((userInfo == null) || (DateTime.UtcNow > userInfo.RenewUntil))
                     {
                         splashScreen?.SetStatusText(cMultiLanguageSupport.GetItem("StartUp.SplashScreen.AuthenticateUser"));
@@ -256,6 +260,10 @@ namespace FasdDesktopUi.Basics.Models
 
                             ApiConnectionStatus = enumOnlineStatus.online;
                         }
+                    }
+                    else if ((userInfo.Roles == null) || (!userInfo.Roles.Contains("Cockpit.User")))
+                    {
+                        ApiConnectionStatus = enumOnlineStatus.unauthorized;
                     }
                 }
                 else
@@ -307,10 +315,13 @@ namespace FasdDesktopUi.Basics.Models
                     lock (connectionStatusCheckLock)
                     {
                         // An again mark left by an overlapping call makes the next tick fire after
-                        // 1 ms; the state returns to no in every case.
-                        if (IsConnectionStatusCheckRunning == enumCheckRunning.again)
-                            timerInterval = 1; // run as fast as possible immediately after this call, so don't wait for the next timer event
-                        IsConnectionStatusCheckRunning = enumCheckRunning.no;
+                        // 1 ms; the state returns to no whenever this call ran the check.
+                        if (ownsCheck)
+                        {
+                            if (IsConnectionStatusCheckRunning == enumCheckRunning.again)
+                                timerInterval = 1; // run as fast as possible immediately after this call, so don't wait for the next timer event
+                            IsConnectionStatusCheckRunning = enumCheckRunning.no;
+                        }
                     }
                 }
                 catch (Exception error)
