@@ -31,6 +31,7 @@ namespace FasdDesktopUi.Basics.Models {
             try {
                 if (!(focusInvoker is FrameworkElement focusInvokerElement)) { return; }
                 if (focusInvoker.ParentElement is null) { return; }
+                bool isInParentElement = ReferenceEquals(focusInvokerElement.Parent, focusInvoker.ParentElement);
                 // A WPF element can have only one logical parent, so it must be detached here
                 // before the target can take it. Adding it while it is still attached would throw.
                 if (focusInvokerElement.Parent is Panel currentPanel) {
@@ -44,9 +45,10 @@ namespace FasdDesktopUi.Basics.Models {
                         // Removing the child at the stored index and inserting at that same index
                         // replaces whatever now holds the slot, so the child count stays the same.
                         // Example: stored index 2 in panel A; on return A.Children[2] is removed
-                        // and the element takes position 2. An index past the current count
-                        // throws, and the exception is only logged.
-                        targetPanel.Children.RemoveAt(focusInvoker.ParentIndex.Value);
+                        // and the element takes position 2. An element that never left the panel
+                        // is only put back at its index. An index past the current count throws,
+                        // and the exception is only logged.
+                        if (!isInParentElement) { targetPanel.Children.RemoveAt(focusInvoker.ParentIndex.Value); }
                         targetPanel.Children.Insert(focusInvoker.ParentIndex.Value, focusInvokerElement);
                     } else {
                         targetPanel.Children.Add(focusInvokerElement);
@@ -66,6 +68,7 @@ namespace FasdDesktopUi.Basics.Models {
             try {
                 DependencyObject preFocusParent = GetPreFocusParent(focusInvokerElement);
                 if (preFocusParent is null) { return; }
+                bool isInPreFocusParent = ReferenceEquals(focusInvokerElement.Parent, preFocusParent);
 
                 if (focusInvokerElement.Parent is Panel currentPanel) {
                     currentPanel.Children.Remove(focusInvokerElement);
@@ -76,7 +79,7 @@ namespace FasdDesktopUi.Basics.Models {
                 if (preFocusParent as Panel is Panel targetPanel) {
                     int? preFocusChildIndex = GetPreFocusChildIndex(focusInvokerElement);
                     if (preFocusChildIndex.HasValue) {
-                        targetPanel.Children.RemoveAt(preFocusChildIndex.Value);
+                        if (!isInPreFocusParent) { targetPanel.Children.RemoveAt(preFocusChildIndex.Value); }
                         targetPanel.Children.Insert(preFocusChildIndex.Value, focusInvokerElement);
                     } else {
                         targetPanel.Children.Add(focusInvokerElement);
