@@ -76,9 +76,11 @@ namespace FasdDesktopUi.Basics.Models
 
                     case Key.Subtract:
                     case Key.OemMinus:
-                    // The numeric-pad separator shares the minus label with both minus keys.
-                    case Key.Separator:
                         display = "-";
+                        break;
+
+                    // The numeric-pad separator keeps its enum name.
+                    case Key.Separator:
                         break;
 
                     case Key.Decimal:
