@@ -592,7 +592,7 @@ namespace FasdDesktopUi.Basics.UiActions
                     {
                         // The first non-null user info stays the baseline. All three fields must
                         // match for the relations to count as the same user.
-                        if (!lastUserInfo.compare(userInfo))
+                        if (userInfo != null && !lastUserInfo.compare(userInfo))
                             different = true;
                     }
                 }
@@ -601,7 +601,7 @@ namespace FasdDesktopUi.Basics.UiActions
                 foreach (cF4sdApiSearchResultRelation resultRelation in resultRelations)
                 {
                     string name = resultRelation.Name;
-                    if (different && resultRelation.Type != enumF4sdSearchResultClass.Ticket)
+                    if (different && resultRelation.Type != enumF4sdSearchResultClass.Ticket && GetUserInfo(resultRelation) != null)
                     {
                         cUserInfo userInfo = GetUserInfo(resultRelation);
                         // "Local" and "Azure" get their own formats. Any other type, null
