@@ -95,7 +95,20 @@ public class cShowCustomDialog : cUiActionBase
                 return;
             }
 
-            detailsPage.QuickActionDecorator.Child = customDialog;
+            // An element can have only one visual parent, so the quick-action decorator gets its own
+            // dialog when the first one is already placed elsewhere.
+            CustomDialog quickActionDialog = customDialog;
+            if (customDialog.Parent != null && customDialog.Parent != detailsPage.QuickActionDecorator)
+            {
+                quickActionDialog = new CustomDialog
+                {
+                    ContainerData = customDialog.ContainerData,
+                    HasYesNoButtons = true,
+                    HasYesNoText = true
+                };
+            }
+
+            detailsPage.QuickActionDecorator.Child = quickActionDialog;
             detailsPage.QuickActionDecorator.Visibility = Visibility.Visible;
             await Task.Delay(0);
         }
