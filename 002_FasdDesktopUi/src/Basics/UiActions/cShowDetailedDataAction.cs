@@ -50,6 +50,11 @@ public class cShowDetailedDataAction : cUiActionBase
 
     public cShowDetailedDataAction() { }
 
+    private static void ClearCachedDetails(object sender, EventArgs e)
+    {
+        CachedDetails.Clear();
+    }
+
     public cShowDetailedDataAction(cHealthCardStateBase StateDefinition)
     {
         this.StateDefinition = StateDefinition;
@@ -64,7 +69,8 @@ public class cShowDetailedDataAction : cUiActionBase
             DataProvider = dataProvider;
             // Any data refresh in the provider empties the whole cache, so the next load goes back
             // to the backend.
-            DataProvider.HealthCardDataHelper.DataRefreshed += (s, e) => CachedDetails.Clear();
+            DataProvider.HealthCardDataHelper.DataRefreshed -= ClearCachedDetails;
+            DataProvider.HealthCardDataHelper.DataRefreshed += ClearCachedDetails;
 
             // The wait cursor stays on while loading and is always reset in the finally block,
             // also on early returns.
@@ -351,9 +357,9 @@ public class cShowDetailedDataAction : cUiActionBase
                 {
                     try
                     {
-                        if (data.Length < detailedColumn ||
-                             !displayTypeEnumerator.MoveNext() ||
-                             !conversionEnumerator.MoveNext())
+                        if (!displayTypeEnumerator.MoveNext() |
+                             !conversionEnumerator.MoveNext() ||
+                             data.Length < detailedColumn)
                         {
                             // A cell skipped here is left out of the row rather than added as
                             // empty, so later cells in that row shift left.
