@@ -135,6 +135,7 @@ namespace FasdDesktopUi.Basics.UiActions
 						cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.main, enumQuickActionRevisionStatus.Success);
 
 					quickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Success });
+					itilQuickActionOutput = quickActionOutput;
 
 					if (cF4SDCockpitXmlConfig.Instance.HealthCardConfig.ProtocollLanguage != null)
 					{
