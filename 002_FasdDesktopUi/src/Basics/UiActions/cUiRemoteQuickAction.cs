@@ -60,7 +60,7 @@ namespace FasdDesktopUi.Basics.UiActions
                 new cQuickActionStatusMonitorModel.cQuickActionStep(cMultiLanguageSupport.GetItem("QuickAction.Remote.Connect"), RemoteQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.connectingToClient)
             };
 
-            if (quickActionScript.UserPermissionRequired)
+            if (quickActionScript != null && quickActionScript.UserPermissionRequired)
             {
                 actionSteps.Add(new cQuickActionStatusMonitorModel.cQuickActionStep(cMultiLanguageSupport.GetItem("QuickAction.Remote.UserAcceptance"), RemoteQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.waitingForUserAcceptance));
             }
