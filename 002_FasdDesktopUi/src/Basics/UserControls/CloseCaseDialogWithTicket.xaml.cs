@@ -1339,13 +1339,13 @@ namespace FasdDesktopUi.Basics.UserControls
                         Tag = row["ID"],
                     };
 
+                    quickCallsComboBox.Items.Add(comboBoxItem);
+
                     // Tags are compared as strings. The item whose Tag equals the fixed id is
                     // assigned as the selected item.
                     if(comboBoxItem.Tag.ToString() == unknownQuickcallId) {
                         quickCallsComboBox.SelectedItem = comboBoxItem;
                     }
-
-                    quickCallsComboBox.Items.Add(comboBoxItem);
                 }
             }
             catch (Exception ex)
@@ -1975,7 +1975,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     affectedAssetName = relationInfo.Value.ToString();
 
                 }
-                else if (this.SetOrUpdateComputerInTicket)
+                else if (this.SetOrUpdateComputerInTicket && this.SelectedComputer != null)
                 {
                     affectedAssetName = this.SelectedComputer.Name;
                 }
