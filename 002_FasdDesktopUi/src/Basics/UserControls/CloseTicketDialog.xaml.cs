@@ -174,11 +174,12 @@ namespace FasdDesktopUi.Basics.UserControls
 
         private void ErrorTypeComboBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Escape runs the close handler with the key arguments; e.Handled stays false, so the
-            // ComboBox still processes the key itself.
-            if (e.Key == Key.Escape)
+            // Escape closes an open list through the ComboBox itself, so the close handler runs
+            // once from the real close; while the list is closed the key is left to the ComboBox.
+            if (e.Key == Key.Escape && sender is ComboBox comboBox && comboBox.IsDropDownOpen)
             {
-                DropDownClosed(sender, e);
+                comboBox.IsDropDownOpen = false;
+                e.Handled = true;
             }
         }
     }
