@@ -161,7 +161,7 @@ namespace FasdDesktopUi.Basics.UserControls
 
 
         public static readonly DependencyProperty IsKeyboardNavigatableProperty =
-            DependencyProperty.Register("IsKeyboardNavigatable", typeof(bool), typeof(CustomMenuItem), new PropertyMetadata(false));
+            DependencyProperty.Register("IsKeyboardNavigatable", typeof(bool), typeof(CustomMenu), new PropertyMetadata(false));
 
         #endregion
 
