@@ -101,6 +101,12 @@ namespace FasdDesktopUi.Basics.UserControls
                 case FasdDesktopUi.Basics.Enums.enumActionDisplayType.enabled:
                     menuItem.MenuItemContent.ClearValue(OpacityProperty);
                     menuItem.MenuItemBorder.ClearValue(IsHitTestVisibleProperty);
+                    menuItem.MenuItemBorder.SetResourceReference(StyleProperty, "Menu.MainCategory");
+                    menuItem.MenuItemBorder.ClearValue(ToolTipProperty);
+                    menuItem.MenuItemBorder.MouseLeftButtonUp -= menuItem.MenuItemBorder_MouseLeftButtonUp;
+                    menuItem.MenuItemBorder.MouseLeftButtonUp += menuItem.MenuItemBorder_MouseLeftButtonUp;
+                    menuItem.MenuItemBorder.TouchDown -= menuItem.MenuItemBorder_TouchDown;
+                    menuItem.MenuItemBorder.TouchDown += menuItem.MenuItemBorder_TouchDown;
                     break;
             }
 
@@ -124,6 +130,12 @@ namespace FasdDesktopUi.Basics.UserControls
         {
             try 
             {
+                SubMenuCounterBorder.Visibility = Visibility.Collapsed;
+                SearchRelationGrid.Visibility = Visibility.Collapsed;
+                LoadingIcon.Visibility = Visibility.Collapsed;
+                CustomTextBlockBorderBottom.Visibility = Visibility.Collapsed;
+                CustomTextBlockBottom.Text = string.Empty;
+
                 if (menuData is cMenuDataContainer)
                 {
                     SubMenuCounterBorder.Visibility = Visibility.Visible;
@@ -209,7 +221,7 @@ namespace FasdDesktopUi.Basics.UserControls
                         // Scales the bar from its XAML width of 40 by UsingLevel, with 10 percent
                         // as the floor: a level of 0.5 gives 20, and a level of 0.02 gives 4
                         // rather than 0.8.
-                        ActivityIndicator.Width = Math.Max(ActivityIndicator.Width * relation.UsingLevel, ActivityIndicator.Width * 0.1);
+                        ActivityIndicator.Width = Math.Max(40 * relation.UsingLevel, 40 * 0.1);
                     }
                 }
                 else if(menuData is cMenuDataLoading)
