@@ -46,10 +46,9 @@ namespace FasdDesktopUi.Basics.UserControls
         /// </summary>
         private DateTime firstTime;
         /// <summary>
-        /// Static, so every instance shares it: only the first refresh in the process schedules the
-        /// delayed second pass.
+        /// Per instance: only the first refresh of each chart schedules the delayed second pass.
         /// </summary>
-        private static bool wasRendered = false;
+        private bool wasRendered = false;
 
         /// <summary>
         /// Any change, including one to null, runs BindingValueChange through the callback below.
@@ -209,10 +208,11 @@ namespace FasdDesktopUi.Basics.UserControls
                 DataDurationStart = firstTime.Hour;
                 if (lastTime.Minute != 0)
                 {
-                    // Adds 60 minutes minus the last duration in whole minutes. Example: first
-                    // 08:15, last reading 16:30 lasting 900000 ms, so lastTime is 16:45. Adding 45
-                    // minutes gives 17:30, so the end hour is 17 and the total is 9.
-                    lastTime = lastTime.AddMinutes(60 - lastDuration / 60000);
+                    // Rounds up to the next full hour by adding 60 minutes minus the minutes past
+                    // the hour. Example: first 08:15, last reading 16:30 lasting 900000 ms, so
+                    // lastTime is 16:45. Adding 15 minutes gives 17:00, so the end hour is 17 and
+                    // the total is 9.
+                    lastTime = lastTime.AddMinutes(60 - lastTime.Minute);
                 }
                 DataDurationEnd = lastTime.Hour;
 
@@ -357,10 +357,11 @@ namespace FasdDesktopUi.Basics.UserControls
 
         public double CalculateSetLeft(DateTime dataTime)
         {
-            // Hours since the start hour times pixels per hour. Seconds and the date are ignored.
+            // Hours since the start hour times pixels per hour. Seconds are ignored; each day after
+            // the date of the first reading adds 24 hours.
             // Example: start 8, total 10, width 400 gives 40 px per hour, so 09:30 maps to 1.5 ×
             // 40 = 60.
-            return (((dataTime.Hour + (dataTime.Minute / 60.0)) - DataDurationStart) * ((double)CanvasBorder.ActualWidth / (double)(DataDurationTotal)));
+            return ((((dataTime.Date - firstTime.Date).TotalDays * 24 + dataTime.Hour + (dataTime.Minute / 60.0)) - DataDurationStart) * ((double)CanvasBorder.ActualWidth / (double)(DataDurationTotal)));
         }
 
         public void DrawGraphicData()
