@@ -672,7 +672,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     var value = item.Value;
                     int duration = item.Duration;
 
-                    var startTime = time.TimeOfDay.TotalMilliseconds;
+                    var startTime = (time - GraphicDataProperty.First().Time.Date).TotalMilliseconds;
                     double startCoordinateX = xCoordinate.GetCoordinate(startTime);
                     double endCoordinateX = xCoordinate.GetCoordinate(startTime + duration);
                     double coordinateY = yCoordinate.GetCoordinate(value);
@@ -739,7 +739,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     var value = item.Value;
                     int duration = item.Duration;
 
-                    var startTime = time.TimeOfDay.TotalMilliseconds;
+                    var startTime = (time - GraphicDataProperty.First().Time.Date).TotalMilliseconds;
                     double startCoordinateX = xCoordinate.GetCoordinate(startTime);
                     double endCoordinateX = xCoordinate.GetCoordinate(startTime + duration);
                     double coordinateY = yCoordinate.GetCoordinate(value);
@@ -748,7 +748,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     // within MinValue to MaxValue for the bar's base to fall inside the plot area.
                     var border = new Border
                     {
-                        Height = yCoordinate.GetCoordinate(0) - coordinateY,
+                        Height = Math.Abs(yCoordinate.GetCoordinate(0) - coordinateY),
                         Width = endCoordinateX - startCoordinateX,
                         CornerRadius = new CornerRadius(2, 2, 0, 0),
                         ToolTip = time.ToShortTimeString() + " - " + time.AddMilliseconds(duration).ToShortTimeString() + " | " + value.ToString()
@@ -775,9 +775,9 @@ namespace FasdDesktopUi.Basics.UserControls
                     }
 
 
-                    // The top edge is placed at the value, so the bar grows downward to the zero
-                    // line.
-                    Canvas.SetTop(border, coordinateY);
+                    // The top edge is placed at the higher of the value and the zero line, so the
+                    // bar spans between them.
+                    Canvas.SetTop(border, Math.Min(coordinateY, yCoordinate.GetCoordinate(0)));
                     Canvas.SetLeft(border, startCoordinateX);
 
                     GraphicCanvas.Children.Add(border);
