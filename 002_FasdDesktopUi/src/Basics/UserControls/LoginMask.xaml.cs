@@ -27,10 +27,14 @@ public partial class LoginMask : UserControl
         PasswordInputVisible.Visibility = PasswordInputVisible.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
         PasswordInput.Visibility = PasswordInput.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
 
-        // The masked text is copied into the plain box only when switching to plain view.
-        if (PasswordInputVisible.IsVisible)
+        // The text is copied into whichever box becomes visible, so edits carry across both views.
+        if (PasswordInputVisible.Visibility == Visibility.Visible)
         {
             PasswordInputVisible.Text = PasswordInput.Password;
+        }
+        else
+        {
+            PasswordInput.Password = PasswordInputVisible.Text;
         }
 
     }
