@@ -79,10 +79,10 @@ namespace FasdDesktopUi.Basics.UserControls
 		private bool CanRedo = false;
 
 		/// <summary>
-		/// The field is static, so every Notepad shares one timer, and each constructor replaces it
-		/// with a timer bound to its own SaveNotes.
+		/// Each Notepad owns its own timer, which the constructor creates bound to its own
+		/// SaveNotes.
 		/// </summary>
-		private static System.Windows.Threading.DispatcherTimer saveTimer;
+		private System.Windows.Threading.DispatcherTimer saveTimer;
 
 		/// <summary>
 		/// Each change runs HandleLockedChanged, which sets the padlock icon and enables the close
