@@ -1259,16 +1259,19 @@ namespace FasdDesktopUi.Basics.UserControls
 		/// Steps: new token source, running flag set, start visuals, snapshot of the model, then
 		/// parameters read and the section disabled when the action has parameters. Only after the
 		/// awaited model run are the finished event, copy button and cleared flag applied.
-		/// Exceptions are logged, and the finish visuals always run in finally.
+		/// Exceptions are logged, and the finish visuals run in finally while this run is still
+		/// the current one.
 		/// </summary>
 		public async Task RunQuickAction()
 		{
+			CancellationTokenSource runTokenSource = null;
 			try
 			{
 				// The old source is disposed and replaced, so a cancel from an earlier run cannot
 				// stop this one.
 				this.tokenSource.Dispose();
 				this.tokenSource = new CancellationTokenSource();
+				runTokenSource = this.tokenSource;
 				this.quickActionIsRunning = true;
 				this.VisualizeQuickActionStart();
 				// Must be taken before awaiting so HasQuickActionDataChangedSinceRun can detect a
@@ -1281,6 +1284,10 @@ namespace FasdDesktopUi.Basics.UserControls
 					this.AdjustableParameterSectionUc.ToggleIsActive(false);
 				}
 				var quickActionResult = await this.QuickActionData.RunQuickAction(this.tokenSource.Token, DynamicParameterValues);
+				if (runTokenSource != this.tokenSource)
+				{
+					return;
+				}
 
 				this.RaiseEvent(new QuickActionEventArgs(QuickActionFinishedEvent, this)
 				{
@@ -1292,10 +1299,17 @@ namespace FasdDesktopUi.Basics.UserControls
 			catch (Exception ex)
 			{
 				cLogManager.LogException(ex);
+				if (runTokenSource == this.tokenSource)
+				{
+					this.quickActionIsRunning = false;
+				}
 			}
 			finally
 			{
-				this.VisualizeQuickActionFinish();
+				if (runTokenSource == this.tokenSource)
+				{
+					this.VisualizeQuickActionFinish();
+				}
 
 			}
 		}
