@@ -44,6 +44,8 @@ namespace FasdDesktopUi.Basics.UserControls
                 {
                     PartyPopperGif.Visibility = Visibility.Visible;
                 }
+                else
+                    PartyPopperGif.Visibility = Visibility.Collapsed;
                 // Inside the error panel, each of the three label/text pairs is shown or collapsed
                 // on its own, so only the fields that carry information take up rows.
                 if (QuickActionStatusMonitor.cQuickActionOutput.CheckError(OutputValue))
