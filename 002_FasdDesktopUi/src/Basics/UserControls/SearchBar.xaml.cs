@@ -369,7 +369,7 @@ namespace FasdDesktopUi.Basics.UserControls
 
                     // Queued at Input priority; passing the new token lets the queued work be
                     // dropped if a later keystroke cancels it before it starts.
-                    await Dispatcher.InvokeAsync(async () => {
+                    await await Dispatcher.InvokeAsync(async () => {
                         // Null or empty text reports null to the handler without querying the
                         // backend.
                         if(string.IsNullOrEmpty(SearchValue))
