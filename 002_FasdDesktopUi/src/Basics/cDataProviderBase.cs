@@ -108,9 +108,11 @@ namespace FasdDesktopUi.Basics
             cLogManager.LogMethodBegin(CM);
             try
             {
+                Guid newCaseId;
                 lock (caseIdLockObject)
                 {
                     CaseId = Guid.NewGuid();
+                    newCaseId = CaseId;
                 }
 
                 if (cFasdCockpitConfig.IsAnalyticsActive)
@@ -121,7 +123,7 @@ namespace FasdDesktopUi.Basics
                         {
                             var parameters = new cF4SDCaseParameters
                             {
-                                CaseId = CaseId,
+                                CaseId = newCaseId,
                                 SessionId = cFasdCockpitConfig.SessionId,
                                 UserId = userId
                             };
@@ -132,9 +134,17 @@ namespace FasdDesktopUi.Basics
                                 return;
                             }
 
-                            caseAliveTimer = new Timer(1000 * 60); // every minute
-                            caseAliveTimer.Elapsed += async (sender, e) => await Instance.KeepAliveCase(CaseId);
-                            caseAliveTimer.Start();
+                            lock (caseIdLockObject)
+                            {
+                                if (!CaseId.Equals(newCaseId))
+                                    return;
+
+                                caseAliveTimer?.Stop();
+                                caseAliveTimer?.Dispose();
+                                caseAliveTimer = new Timer(1000 * 60); // every minute
+                                caseAliveTimer.Elapsed += async (sender, e) => await Instance.KeepAliveCase(CaseId);
+                                caseAliveTimer.Start();
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -189,6 +199,7 @@ namespace FasdDesktopUi.Basics
                     // Stop KeepAlive timer.
                     caseAliveTimer?.Stop();
                     caseAliveTimer?.Dispose();
+                    caseAliveTimer = null;
                 }
 
                 await Task.WhenAll(CloseTasks);
