@@ -185,12 +185,13 @@ namespace FasdDesktopUi.Basics
                     {
                         if (localAction.RequireAdministrator && localAction.StartWithAlternateCredentials)
                         {
+                            string targetCmd = cmd;
                             //now create the Path for powershell: in all cases powershell
                             cmd = ReplaceEnvironmentVariables(@"%System%\WindowsPowerShell\v1.0\powershell.exe");
 
                             //double the single quotes for the literal start process Argument List
-                            string ArgumentListString = parameters.Replace("'", "''");
-                            string command = @"Start-Process """ + cmd + @""" -WindowStyle Hidden -Wait -Verb ""runas"" -ArgumentList '" + ArgumentListString + "'";
+                            string ArgumentListString = parameters?.Replace("'", "''");
+                            string command = @"Start-Process """ + targetCmd + @""" -WindowStyle Hidden -Wait -Verb ""runas""" + (string.IsNullOrEmpty(ArgumentListString) ? "" : " -ArgumentList '" + ArgumentListString + "'");
                             byte[] encodedBytes = Encoding.Unicode.GetBytes(command);
                             parameters = Convert.ToBase64String(encodedBytes);
                             parameters = $@"-NonInteractive -NoLogo -ExecutionPolicy bypass -EncodedCommand {parameters}";
@@ -236,10 +237,11 @@ namespace FasdDesktopUi.Basics
                 }
 
 
-                Process Process = new Process
+                using (Process Process = new Process
                 {
                     StartInfo = StartInfo
-                };
+                })
+                {
                 try
                 {
                     Process.Start();
@@ -256,6 +258,7 @@ namespace FasdDesktopUi.Basics
                 }
                 else
                     return 0;
+                }
             }
             catch (Exception ex)
             {
