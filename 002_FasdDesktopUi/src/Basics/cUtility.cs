@@ -676,21 +676,21 @@ namespace FasdDesktopUi.Basics
         /// <summary>
         /// Adds the Windows clipboard HTML header, whose fields give character offsets of the
         /// document and fragment. Start offsets are fixed and end offsets grow with the content:
-        /// content of 20 characters gives EndFragment 0000000162 and EndHTML 0000000193.
+        /// content of 20 characters gives EndFragment 0000000161 and EndHTML 0000000193.
         /// </summary>
         public static string GetHtmlFrame(string Content)
         {
             // D10 pads to ten digits, so the header keeps the same length for any content length,
             // which is what lets the start offsets stay fixed.
-            string endFragment = (Content.Length + 142).ToString("D10");
+            string endFragment = (Content.Length + 141).ToString("D10");
             string endHtml = (Content.Length + 173).ToString("D10");
-            return ("Version:0.9\n" +
-                "StartHTML:0000000105\n" +
-                $"EndHTML:{endHtml}\n" +
-                "StartFragment:0000000139\n" +
-                $"EndFragment:{endFragment}\n" +
-                "<html><body><!--StartFragment-->\n" +
-                $"{Content}\n" +
+            return ("Version:0.9\r\n" +
+                "StartHTML:0000000105\r\n" +
+                $"EndHTML:{endHtml}\r\n" +
+                "StartFragment:0000000139\r\n" +
+                $"EndFragment:{endFragment}\r\n" +
+                "<html><body><!--StartFragment-->\r\n" +
+                $"{Content}\r\n" +
                 $"<!--EndFragment--></body></html>");
         }
 
