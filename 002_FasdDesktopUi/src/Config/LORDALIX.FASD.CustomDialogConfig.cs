@@ -126,7 +126,7 @@ namespace FasdDesktopUi.Config
 			try
 			{
 				// get all dialogs for the required information class or which have no information classes specified
-				foreach (cHealthCardStateContainer dialog in CustomDialogContainers.Values.Where(dialog => (dialog.InformationClasses?.Count == 0) || informationClasses.All(informationClass => dialog.InformationClasses.Contains(informationClass))))
+				foreach (cHealthCardStateContainer dialog in CustomDialogContainers.Values.Where(dialog => (dialog.InformationClasses?.Count == 0) || informationClasses.Any(informationClass => dialog.InformationClasses.Contains(informationClass))))
 				{
 					foreach (IStateContainerElement element in dialog.StateContainerElements)
 					{
