@@ -159,6 +159,32 @@ namespace FasdDesktopUi.Pages.CustomMessageBox
             cFocusInvoker.LostFocus += ElementLostFocus;
         }
 
+        protected override void OnClosed(EventArgs e)
+        {
+            cFocusInvoker.GotFocus -= ElementGotFocus;
+            cFocusInvoker.LostFocus -= ElementLostFocus;
+            base.OnClosed(e);
+        }
+
+        /// <summary>
+        /// Placeholder holding the old slot of the element currently inside FocusDecorator.
+        /// </summary>
+        FrameworkElement FocusedPlaceHolder = null;
+
+        private void RestoreFocusedElement()
+        {
+            if (!(FocusDecorator.Child is FrameworkElement oPrevious) || FocusedPlaceHolder == null) return;
+            FocusDecorator.Child = null;
+            if (FocusedPlaceHolder.Parent is Decorator oDecorator)
+                oDecorator.Child = oPrevious;
+            else if (FocusedPlaceHolder.Parent is Panel oPanel)
+            {
+                oPanel.Children.Insert(oPanel.Children.IndexOf(FocusedPlaceHolder), oPrevious);
+                oPanel.Children.Remove(FocusedPlaceHolder);
+            }
+            FocusedPlaceHolder = null;
+        }
+
         /// <summary>
         /// Show a custommessagebox. If it already exists, bring it to the front
         /// </summary>
@@ -351,6 +377,7 @@ namespace FasdDesktopUi.Pages.CustomMessageBox
                 FocusDecorator.Width = dActualWidth + GottenElement.Margin.Left + GottenElement.Margin.Right;
 
                 Point Position = GottenElement.TransformToAncestor(this).Transform(new Point(0, 0));
+                RestoreFocusedElement();
 
                 // A Decorator holds one child, so the placeholder simply replaces it. In a Panel,
                 // it is inserted at the element's index, taking over its Grid row and column,
@@ -375,6 +402,7 @@ namespace FasdDesktopUi.Pages.CustomMessageBox
                 Canvas.SetTop(FocusDecorator, Position.Y - GottenElement.Margin.Top);
                 // The element can become the decorator's child only after it has been detached
                 // from its old parent above.
+                FocusedPlaceHolder = oPlaceHolder;
                 FocusDecorator.Child = GottenElement;
             }
             catch (Exception ex)
