@@ -12,7 +12,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.Commands
         private bool _canExecute;
 
         /// <summary>
-        /// Each call writes true through the private property, which raises CanExecuteChanged.
+        /// Each call writes true through the private property, which raises CanExecuteChanged when the value changes.
         /// </summary>
         public virtual bool CanExecute(object parameter)
         {
@@ -23,8 +23,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.Commands
         public abstract void Execute(object parameter);
 
         /// <summary>
-        /// The setter raises CanExecuteChanged with null event arguments on every assignment, even
-        /// when the value is unchanged.
+        /// The setter raises CanExecuteChanged with null event arguments only when the value
+        /// changes.
         /// </summary>
         private bool canExecute
         {
@@ -35,6 +35,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.Commands
 
             set
             {
+                if (_canExecute == value)
+                    return;
                 _canExecute = value;
                 CanExecuteChanged?.Invoke(this, null);
             }
