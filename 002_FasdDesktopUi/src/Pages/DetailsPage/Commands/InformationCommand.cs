@@ -33,8 +33,10 @@ namespace FasdDesktopUi.Pages.DetailsPage.Commands
 
         public override void Execute(object parameter)
         {
-            // Only a tuple of object, List<object> and string is handled here, and any other
-            // parameter returns without doing anything.
+            // Only a tuple of object, List<object> (or List<List<string>>) and string is handled
+            // here, and any other parameter returns without doing anything.
+            if (parameter is ValueTuple<object, List<List<string>>, string> stringRows)
+                parameter = (stringRows.Item1, stringRows.Item2.Select(row => (object)row.ToList<object>()).ToList(), stringRows.Item3);
             if (!(parameter is ValueTuple<object, List<object>, string> tupel))
                 return;
 
