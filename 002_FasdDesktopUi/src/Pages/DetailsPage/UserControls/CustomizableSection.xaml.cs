@@ -55,9 +55,12 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         }
         #endregion
 
+        private readonly int initialRowCount;
+
         public CustomizableSection()
         {
             this.InitializeComponent();
+            this.initialRowCount = this.MainGrid.RowDefinitions.Count;
         }
 
         /// <summary>
@@ -72,6 +75,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void DrawContainerCollections()
         {
             this.MainGrid.Children.Clear();
+            this.MainGrid.RowDefinitions.RemoveRange(this.initialRowCount, this.MainGrid.RowDefinitions.Count - this.initialRowCount);
 
             foreach (cContainerCollectionData ccd in this.ContainerCollections)
             {
