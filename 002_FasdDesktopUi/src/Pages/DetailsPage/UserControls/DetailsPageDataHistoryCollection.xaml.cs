@@ -68,6 +68,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                             didChanged = true;
                         }
                     }
+                    didChanged |= oldCounter.MoveNext();
 
                 }
                 else
@@ -442,10 +443,10 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             }
         }
         /// <summary>
-        /// Feeds new data to the sections whose values changed, without rebuilding the others. The
-        /// empty check looks at the current HistoryDataList, not the argument. Entry i of the new
-        /// list is compared with the old entry at the same position, and only section i is updated
-        /// when they differ.
+        /// Feeds new data to the sections whose values changed, without rebuilding the others. While
+        /// the current HistoryDataList is empty, a non-empty argument is stored whole. Entry i of the
+        /// new list is compared with the old entry at the same position, and only section i is
+        /// updated when they differ.
         /// </summary>
         public void UpdateHistory(List<cDetailsPageDataHistoryDataModel> historyData)
         {
@@ -453,6 +454,11 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             {
                 if (HistoryDataList is null || HistoryDataList.Count == 0)
                 {
+                    if (historyData?.Count > 0)
+                    {
+                        this.HistoryDataList = historyData;
+                        return;
+                    }
                     this.Visibility = Visibility.Collapsed;
                     return;
                 }
@@ -466,7 +472,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                     historyDataEnumerator.MoveNext();
                     var oldDataModel = historyDataEnumerator.Current;
 
-                    if (DidHistoryCategoryChange(oldDataModel, newDataModel))
+                    if (i < HistorySectionControls.Count && DidHistoryCategoryChange(oldDataModel, newDataModel))
                     {
                         HistorySectionControls[i]?.UpdateHistoryData(newDataModel);
                     }
