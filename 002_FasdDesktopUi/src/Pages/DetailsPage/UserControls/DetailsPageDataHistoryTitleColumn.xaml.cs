@@ -576,6 +576,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                     // depends on whether the value is a sub value or a main title.
                     if(!underlineContent)
                         textBlock.SetResourceReference(Control.ForegroundProperty, values.Current.PresentationStyle == enumHistoryTitleType.subValue ? "FontColor.DetailsPage.DataHistory.TitleColumn.SubTitle" : "FontColor.DetailsPage.DataHistory.TitleColumn.MainTitle");
+                    else
+                        textBlock.ClearValue(Control.ForegroundProperty);
                     
                     // Set the text formatting
                     textBlock.Style = values.Current.PresentationStyle == enumHistoryTitleType.subValue ? titleColumnSubTitleStyle : titleColumnMainTitleStyle;
