@@ -195,6 +195,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                 // leftover entry would shift every later row's pairing with its model.
                 ValueControls.Clear();
                 FunctionMarkers.Clear();
+                MainGrid.RowDefinitions.Clear();
             }
             catch (Exception e)
             {
@@ -372,6 +373,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                 // The count is read once before the loop because each InitializeValueRow call adds
                 // a row definition. Example: 3 rows and rowsToAdd 2 build rows 3 and 4.
                 int rowCount = MainGrid.RowDefinitions.Count;
+                // Reset all row heights to default, so rows hidden by an earlier refresh show again.
+                MainGrid.RowDefinitions.ToList().ForEach(rowDefinitions => rowDefinitions.Height = new GridLength(35));
                 // New rows are appended to ValueControls and FunctionMarkers, keeping them aligned
                 // with the model order.
                 for (int i = rowCount; i < rowsToAdd + rowCount; i++)
