@@ -497,6 +497,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 						{
 							// When relations exist but only placeholder text is shown, the whole
 							// border becomes clickable to pick a computer or ticket.
+							stack.MouseLeftButtonUp -= this.SwapIcon_MouseLeftButtonUp;
+							stack.TouchDown -= this.SwapIcon_TouchDown;
 							stack.MouseLeftButtonUp += this.SwapIcon_MouseLeftButtonUp;
 							stack.TouchDown += this.SwapIcon_TouchDown;
 						}
