@@ -68,6 +68,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
               }
             }, Dispatcher.CurrentDispatcher);
             timer.Start();
+            Loaded += (s, args) => timer.Start();
+            Unloaded += (s, args) => timer.Stop();
         }
 
         //############################### Methods ####################################
@@ -137,6 +139,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 
         private void RefreshDetailsButton_TouchDown(object sender, TouchEventArgs e)
         {
+            e.Handled = true;
             RefreshDetails_Click();
         }
 
