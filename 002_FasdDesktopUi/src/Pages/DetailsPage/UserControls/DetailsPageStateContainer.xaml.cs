@@ -65,6 +65,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             // Clearing first keeps SetEditMode from toggling pairs recorded for the previous data;
             // DrawContainerContent then records the pairs for the new data.
             detailsPageStateContainer.EditableControls.Clear();
+            detailsPageStateContainer.MainStackPanel.Children.Clear();
             detailsPageStateContainer.DrawContainerContent();
         }
 
