@@ -157,8 +157,27 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         {
             base.OnInitialized(e);
 
-            // Subscribes to a static event, so any case change reaches this instance.
-            cDataProviderBase.CaseChanged += (sender, args) => { isNewCase = true; };
+            // Subscribes to a static event only while loaded, so any case change reaches this
+            // instance then. A reload counts as a case change, since changes while unloaded are missed.
+            Loaded += DetailsPageWidgetCollection_Loaded;
+            Unloaded += DetailsPageWidgetCollection_Unloaded;
+        }
+
+        private void DetailsPageWidgetCollection_Loaded(object sender, RoutedEventArgs e)
+        {
+            isNewCase = true;
+            cDataProviderBase.CaseChanged -= CaseChangedHandler;
+            cDataProviderBase.CaseChanged += CaseChangedHandler;
+        }
+
+        private void DetailsPageWidgetCollection_Unloaded(object sender, RoutedEventArgs e)
+        {
+            cDataProviderBase.CaseChanged -= CaseChangedHandler;
+        }
+
+        private void CaseChangedHandler(object sender, EventArgs args)
+        {
+            isNewCase = true;
         }
 
         private void InitializeCollectionGeometry()
@@ -172,9 +191,9 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                     return;
 
                 WidgetControls.Clear();
-                // Removes every panel child except the last one. WidgetControls is cleared at the
-                // same time, so it lists only the widgets added below.
-                WidgetSectionStackPanel.Children.RemoveRange(0, WidgetSectionStackPanel.Children.Count - 1);
+                // Removes every panel child except the first one, the empty Border from the markup.
+                // WidgetControls is cleared at the same time, so it lists only the widgets added below.
+                WidgetSectionStackPanel.Children.RemoveRange(1, WidgetSectionStackPanel.Children.Count - 1);
 
                 // Adds one container per geometry entry, and each widget gets its geometry at
                 // creation.
@@ -318,9 +337,9 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 
                     LORDALIX.Logging.cLogManager.LogEntry($"WidgetCollection - WidgetData for Widget {i} did {(dataChanged ? "" : "NOT")} change.");
 
-                    // An index past WidgetControls throws, and the exception is caught below,
-                    // which skips the store and leaves isNewCase unchanged.
-                    if (dataChanged && WidgetControls[i] != null)
+                    // An index past WidgetControls is skipped here; the store below adds the
+                    // missing widgets and fills them.
+                    if (dataChanged && i < WidgetControls.Count && WidgetControls[i] != null)
                         WidgetControls[i].WidgetData = currentValue;
                 }
 
@@ -479,7 +498,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             try
             {
                 // Walks the panel's children rather than WidgetControls, so it reaches every
-                // Border-wrapped widget, including one kept from a previous rebuild.
+                // Border-wrapped widget in the panel.
                 foreach (var container in WidgetSectionStackPanel.Children)
                 {
                     if (container is Border border && border.Child is DetailsPageWidget dpw)
