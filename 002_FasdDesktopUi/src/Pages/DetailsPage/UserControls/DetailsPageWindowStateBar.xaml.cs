@@ -97,9 +97,12 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void SlimPageButton_Click()
         {
             // Hide rather than Close keeps each window alive so it can be shown again.
-            System.Windows.Application.Current.Windows.OfType<SettingsPageView>().FirstOrDefault().Hide();
+            var slimPage = System.Windows.Application.Current.Windows.OfType<SlimPageView>().FirstOrDefault();
+            if (slimPage == null)
+                return;
+            System.Windows.Application.Current.Windows.OfType<SettingsPageView>().FirstOrDefault()?.Hide();
             System.Windows.Window.GetWindow(this).Hide();
-            System.Windows.Application.Current.Windows.OfType<SlimPageView>().FirstOrDefault().Show();
+            slimPage.Show();
         }
 
         /// <summary>
