@@ -205,7 +205,7 @@ namespace FasdDesktopUi.Pages.PhoneSettingsPage
                 // this call does nothing.
                 UpdateTapiLines();
 
-                // Tooltips and the native checkbox are reset first, then the rules below apply in
+                // Tooltips and both checkboxes are reset first, then the rules below apply in
                 // order, so a later rule overwrites an earlier tooltip. For example, with support
                 // disabled and no lines, the combo box ends up with the NoLine tooltip.
                 SwyxNativeCheck.ClearValue(ToolTipProperty);
@@ -213,6 +213,7 @@ namespace FasdDesktopUi.Pages.PhoneSettingsPage
                 PreferredTapiLineComboBox.ClearValue(ToolTipProperty);
 
                 SwyxNativeCheck.IsEnabled = true;
+                UseTapi32BitCheck.IsEnabled = true;
                 // Preferring the native link disables the line choice. The phone-support and
                 // no-line rules below can only disable it further.
                 PreferredTapiLineComboBox.IsEnabled = !IsNativeSwyxItPreferred;
