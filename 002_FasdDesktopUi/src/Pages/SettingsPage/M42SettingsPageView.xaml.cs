@@ -544,12 +544,12 @@ namespace FasdDesktopUi.Pages.SettingsPage
                 {
                     case enumM42AuthenticationMethod.passthrough:
                         {
-                            // With passthrough, a successful check is accepted only when the
-                            // method differs from the stored one. If the method is unchanged,
-                            // isAuthenticated stays false and the error text is shown.
+                            // With passthrough, a successful check is accepted whether or not
+                            // the method differs from the stored one.
                             var seemsUser = await cFasdCockpitCommunicationBase.Instance.M42.ValidateLogonPassthrough();
                             if (seemsUser?.Token != null)
                             {
+                                isAuthenticated = true;
                                 if (HasChanged)
                                 {
                                     isAuthenticated = true;
@@ -568,9 +568,10 @@ namespace FasdDesktopUi.Pages.SettingsPage
                             {
                                 HasChanged = HasChanged || (user != cFasdCockpitConfig.Instance.M42Config.BasicUser);
                                 // The stored password is compared in decoded form. If neither user
-                                // nor password nor method changed, nothing is saved and
-                                // isAuthenticated stays false.
+                                // nor password nor method changed, nothing is saved, but the
+                                // valid logon is still accepted.
                                 HasChanged = HasChanged || (Basics.PrivateSecurePassword.Instance.Decode(cFasdCockpitConfig.Instance.M42Config.BasicPassword) != password);
+                                isAuthenticated = true;
                                 // store password
                                 if (HasChanged)
                                 {
@@ -591,9 +592,11 @@ namespace FasdDesktopUi.Pages.SettingsPage
                             var seemsUser = await cFasdCockpitCommunicationBase.Instance.M42.ValidateLogonToken(token);
                             if (seemsUser?.Token != null)
                             {
-                                // Same rule as basic: the token is saved and accepted only when it
-                                // or the method differs from what is stored.
+                                // Same rule as basic: the token is saved only when it or the
+                                // method differs from what is stored, but a valid token is
+                                // always accepted.
                                 HasChanged = HasChanged || (Basics.PrivateSecurePassword.Instance.Decode(cFasdCockpitConfig.Instance.M42Config.ApiToken) != token);
+                                isAuthenticated = true;
                                 // store token
                                 if (HasChanged)
                                 {
