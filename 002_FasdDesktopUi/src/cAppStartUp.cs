@@ -849,7 +849,7 @@ namespace FasdDesktopUi
 				// the shared instance.
 				lock (C4TapiHelper.InstanceLock)
 				{
-					if (needsDisposal)
+					if (needsDisposal && C4TapiHelper.Instance != null)
 					{
 						C4TapiHelper.Instance.Dispose();
 						C4TapiHelper.Instance = null;
