@@ -98,7 +98,7 @@ namespace LORDALIX.FASD.Base
                         {
                             cLogManager.LogException(ex, LogLevels.Error);
                         }
-                        Parser.SelectElementNext();
+                        finally { Parser.SelectElementNext(); }
                     }
                     Parser.LeaveElement("StateCategory");
                 }
@@ -528,10 +528,11 @@ namespace LORDALIX.FASD.Base
                 this.IsRequired = cXmlParser.GetBoolFromXmlAttribute(XNode, nameof(IsRequired));
 
                 this.Children = new List<IStateContainerElement>();
-                foreach (System.Xml.XmlElement child in XNode.ChildNodes)
+                foreach (var child in XNode.ChildNodes.OfType<System.Xml.XmlElement>())
                 {
                     var item = cHealthCardStateContainer.GetContainerElement(child, Parser, this);
-                    this.Children.Add(item);
+                    if (item != null)
+                        this.Children.Add(item);
                 }
 
                 if (this.Children?.Count <= 0)
@@ -590,14 +591,14 @@ namespace LORDALIX.FASD.Base
                 if (!XNode.HasChildNodes)
                     return;
 
-                if (XNode.FirstChild is System.Xml.XmlElement child)
+                if (XNode.ChildNodes.OfType<System.Xml.XmlElement>().FirstOrDefault() is System.Xml.XmlElement child)
                 {
                     Parser.EnterElement(child.Name);
                     this.Content = cHealthCardStateContainer.GetContainerElement(child, Parser, this);
                     Parser.LeaveElement(child.Name);
                 }
 
-                if (this.Content?.IsValid == false)
+                if (this.Content == null || !this.Content.IsValid)
                 {
                     Parser.AddMessage(XNode, $"{XNode} doesn't contain a valid State element");
                     return;
