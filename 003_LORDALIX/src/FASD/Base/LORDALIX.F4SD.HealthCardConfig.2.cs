@@ -142,8 +142,9 @@ namespace LORDALIX.FASD.Base
                                     Parser.SelectElementNext();
                                 }
                             }
+                            Parser.LeaveElement("HealthCard");
                         }
-                        Parser.LeaveElement("HealthCard");
+                        Parser.LeaveElement("HealthCards");
                         return (true);
                     }
                 }
@@ -449,7 +450,13 @@ namespace LORDALIX.FASD.Base
                         Parser.LeaveElement(grouping.Key);
                     }
                     // insert the translator into the dictionary in the correct order
-                    Translations = translationslist.Select(item => item.Value).ToDictionary(item => item.Name, item => item);
+                    foreach (var item in translationslist.Values)
+                    {
+                        if (Translations.ContainsKey(item.Name))
+                            Parser.AddDuplicateName((XmlElement)xNodeList, item.Name, LogLevels.Error);
+                        else
+                            Translations.Add(item.Name, item);
+                    }
                     Parser.LeaveElement(translationNodeName);
                 }
                 else
