@@ -309,9 +309,10 @@ namespace LORDALIX.FASD.Base
                     //Jump multiple possible equals
                     while (inputString[firstEquals - 1] == '\\')
                         firstEquals = inputString.IndexOf('=', firstEquals + 1);
-                    //The type are the two characters in front of the equals sign of the type=value pair
+                    //The type are the (up to) two characters in front of the equals sign of the type=value pair
                     //The value is between the equals and a comma; the first comma forward is enough, no escaping of commas inside the value further than the length of the value
-                    string thisType = inputString.Substring(firstEquals - 2, 2);
+                    int typeStart = Math.Max(0, firstEquals - 2);
+                    string thisType = inputString.Substring(typeStart, firstEquals - typeStart);
                     int indexOfComma = -1;
                     do
                         indexOfComma = inputString.IndexOf(',', indexOfComma + 1);
@@ -321,7 +322,7 @@ namespace LORDALIX.FASD.Base
                     int length = indexOfComma - firstEquals - 1;
                     string thisValue = inputString.Substring(firstEquals + 1, length);
                     thisValue = thisValue.Replace("\\", string.Empty);
-                    inputString = inputString.Remove(firstEquals - 2, Math.Min(length + 2 + 2, inputString.Length - firstEquals + 2)); //length of string and type and type is "DN"
+                    inputString = inputString.Remove(typeStart, Math.Min(length + (firstEquals - typeStart) + 2, inputString.Length - typeStart)); //length of string and type and type is "DN"
                                                                                        //also delete the following "=" OR "," (=> "+2")
                     result = (thisType, thisValue);
                 }
@@ -372,7 +373,7 @@ namespace LORDALIX.FASD.Base
                 if (this.FromBottom)
                     srch.Reverse();
 
-                if (this.IndexOfType < srch.Count)
+                if (this.IndexOfType >= 0 && this.IndexOfType < srch.Count)
                     value = srch[this.IndexOfType].value ?? value;
 
                 return value;
