@@ -55,7 +55,7 @@ namespace LORDALIX.FASD.Base
 
                 string[] InformationClass = cXmlParser.GetStringFromXmlAttribute(XNode, "InformationClass").Split(' ');
 
-                if (InformationClass.Length < 0)
+                if (!InformationClass.Any(c => Enum.TryParse<enumFasdInformationClass>(c, out _)))
                 {
                     Parser.AddInvalidAttribute(XNode, null, "InformationClass", LogLevels.Error);
                     return;
@@ -167,7 +167,7 @@ namespace LORDALIX.FASD.Base
 
                 if (!(categoriesStaticNode is XmlElement categoriesStaticElement))
                 {
-                    Parser.AddMessage(XNode, $"There was no element <CategoriesStatic> found in {XNode}", LogLevels.Error);
+                    Parser.AddMessage(XNode, $"There was no element <CategoriesStatic> found in {XNode.Name}", LogLevels.Error);
                     return;
                 }
 
@@ -531,7 +531,7 @@ namespace LORDALIX.FASD.Base
                                     else
                                     {
                                         // skip values that are older than the oldest computed
-                                        values = value.Item2.Values.Skip(topIndex).ToList();
+                                        values = value.Item2.Values.Skip(topIndex - value.Item1.StartingIndex).ToList();
                                     }
                                     inputValues.Add(values);
                                 }
