@@ -316,7 +316,7 @@ namespace LORDALIX.FASD.Base
         public static String GetDisplayValue(object UnderlyingValue, enumHealthCardDisplayTypes DisplayType = enumHealthCardDisplayTypes.STRING, bool HideNull = false, int referencDays = 0)
         {
             string result = null;
-            if (HideNull || (UnderlyingValue == null)) { return ""; }
+            if (UnderlyingValue == null) { return ""; }
 
             try
             {
@@ -621,7 +621,7 @@ namespace LORDALIX.FASD.Base
                         }
                         else
                         {
-                            double ValDay = ValHourOrg / 24.0;
+                            double ValDay = Math.Floor(ValHourOrg / 24.0);
                             double ValHour = ValHourOrg % 24.0;
                             if (ValHour == 0)
                             {
@@ -656,19 +656,19 @@ namespace LORDALIX.FASD.Base
                 double? valin = cF4SDHealthCardRawData.GetDouble(UnderlyingValue, 0);
                 if (!valin.HasValue) { return string.Empty; }
 
-                if (valin.Value < 0.000000001)
-                {
-                    return valin.Value.ToString("0") + " nHz";
-                }
-
                 if (valin.Value < 0.000001)
                 {
-                    return valin.Value.ToString("0") + " µHz";
+                    return (valin.Value * 1000000000).ToString("0") + " nHz";
                 }
 
                 if (valin.Value < 0.001)
                 {
-                    return valin.Value.ToString("0") + " mHz";
+                    return (valin.Value * 1000000).ToString("0") + " µHz";
+                }
+
+                if (valin.Value < 1)
+                {
+                    return (valin.Value * 1000).ToString("0") + " mHz";
                 }
 
                 if (valin.Value < 1000)
