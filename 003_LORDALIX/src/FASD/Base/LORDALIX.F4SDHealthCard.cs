@@ -310,9 +310,10 @@ namespace LORDALIX.FASD.Base
 						}
 					}
 				}
-				catch
+				catch (Exception ex)
 				{
-
+					cLogManager.LogException(ex, LogLevels.Error, null, new System.Diagnostics.StackTrace(true));
+					Result = null;
 				}
 			}
 			catch (Exception ex)
@@ -655,9 +656,9 @@ namespace LORDALIX.FASD.Base
 								{
 									Parser.AddMessage(SwitchValueXNode, "Id of <Computation-Switch-Value> is to large. Please try with id between 1 and 8.", LogLevels.Warning);
 								}
-								else if (ValueId == 0)
+								else if (ValueId <= 0)
 								{
-									Parser.AddMessage(SwitchValueXNode, "Id of <Computation-Switch-Value> can not be 0. Please try with id between 1 and 7.", LogLevels.Warning);
+									Parser.AddMessage(SwitchValueXNode, "Id of <Computation-Switch-Value> can not be 0 or negative. Please try with id between 1 and 7.", LogLevels.Warning);
 								}
 								else
 								{
@@ -666,10 +667,10 @@ namespace LORDALIX.FASD.Base
 										ValueTable = ValueTable,
 										ValueColumn = ValueColumn
 									};
-									Parser.SelectElementNext();
 								}
 							}
 						}
+						Parser.SelectElementNext();
 					}
 					Parser.LeaveElement("Computation-Switch-Value");
 				}
@@ -685,7 +686,7 @@ namespace LORDALIX.FASD.Base
 							int ValueId = cXmlParser.GetIntegerFromXmlAttribute(SwitchCaseXNode, "ValueId", int.MinValue);
 							if (SwitchCaseValue != null && ValueId != int.MinValue)
 							{
-								SwitchCases.Add(SwitchCaseValue.ToLowerInvariant(), ValueId);
+								SwitchCases[SwitchCaseValue.ToLowerInvariant()] = ValueId;
 								Parser.SelectElementNext();
 							}
 						}
@@ -720,7 +721,7 @@ namespace LORDALIX.FASD.Base
 				Object SwitchValue = values[0];
 				var Values = values.Skip(2).ToArray();
 				int ValueId;
-				if (SwitchCases.TryGetValue(SwitchValue?.ToString().ToLowerInvariant(), out ValueId))
+				if (SwitchValue != null && SwitchCases.TryGetValue(SwitchValue.ToString().ToLowerInvariant(), out ValueId))
 				{
 					int ValueIndex = ValueId - 1;
 					if (ValueIndex < Values.Count() && Values[ValueIndex] != null)
