@@ -72,6 +72,9 @@ namespace LORDALIX.FASD.Base
                             catch(Exception e)
                             {
                                 cLogManager.LogException(e, LogLevels.ERROR);
+                            }
+                            finally
+                            {
                                 Parser.SelectElementNext();
                             }
                         }
@@ -277,6 +280,7 @@ namespace LORDALIX.FASD.Base
 
         public cFasdQuickActionLocalScript(XmlElement XNode, cXmlParser Parser) : base(XNode, Parser)
         {
+            bool scriptEntered = false;
             try
             {
                 if (!(XNode == null) && IsValid)
@@ -290,6 +294,7 @@ namespace LORDALIX.FASD.Base
                     }
 
                     Parser.EnterElement("Script");
+                    scriptEntered = true;
                     Script = cXmlParser.GetInnerTextFromXmlElement(ScriptElement);
                     if (string.IsNullOrEmpty(Script))
                     {
@@ -313,7 +318,7 @@ namespace LORDALIX.FASD.Base
             }
             finally
             {
-                Parser.LeaveElement("Script");
+                if (scriptEntered) Parser.LeaveElement("Script");
             }
         }
 
@@ -384,6 +389,7 @@ namespace LORDALIX.FASD.Base
                 if (QueryString == null || !QueryString.IsValid)
                 {
                     Parser.AddMessage(XNode, "There was no valid <QueryString> element found.");
+                    IsValid = false;
                     return;
                 }
 
