@@ -210,6 +210,8 @@ namespace LORDALIX.MultiLanguage
         {//Method to load multi language support from a given XML node (UILanguage)
          //This method should only be used with lordalix validated XML nodes as we count on there correctness
             CloneFromInitial();
+            foreach (var xIcon in Icons.Values)
+                xIcon?.Dispose();
             Icons.Clear();
             foreach (XmlNode XNode1 in XNode.SelectNodes("UISubstitution"))
             {
@@ -223,7 +225,7 @@ namespace LORDALIX.MultiLanguage
                     continue;
                 foreach (var Lang_From in Langs.Split(','))
                 {
-                    LanguageSubstitution[Lang_From.Trim().ToUpper()] = Lang_To;
+                    LanguageSubstitution[Lang_From.Trim().ToUpper()] = Lang_To.Trim().ToUpper();
                 }
             }
             foreach (XmlNode XNodeAll in XNode.SelectNodes("UIItem"))
@@ -248,7 +250,7 @@ namespace LORDALIX.MultiLanguage
                 dicDefault = dicLanguage.Values.First();
             else
                 dicDefault = new Dictionary<string, string>();
-            SetCurrentLanguage(null);
+            SetCurrentLanguage(privCurrentLanguage);
             foreach (XmlNode XNode1 in XNode.SelectNodes("UIImage"))
             {
                 var Lang = XNode1.Attributes.GetNamedItem("Lang")?.Value?.ToUpper();
@@ -260,10 +262,13 @@ namespace LORDALIX.MultiLanguage
                 try
                 {
                     using (MemoryStream xStream = new MemoryStream(Convert.FromBase64String(encoded)))
+                    using (var xSrc = Image.FromStream(xStream))
                     {
-                        var xImg = Image.FromStream(xStream);
+                        var xImg = new Bitmap(xSrc);
                         if (!Icons.ContainsKey(Lang))
                             Icons.Add(Lang, xImg);
+                        else
+                            xImg.Dispose();
                     }
 
                 }
@@ -409,7 +414,7 @@ namespace LORDALIX.MultiLanguage
         {
             if (Lang == null)
                 Lang = cMultiLanguageSupport.CurrentLanguage;
-            if (ContainsKey(Lang))
+            if ((Lang != null) && ContainsKey(Lang))
                 return this[Lang];
             if (ContainsKey("EN"))
                 return this["EN"];
