@@ -71,7 +71,7 @@ namespace LORDALIX.XML
 
         public bool IsValid
         {
-            get { return _isValid || LogMessages.Count > 0; }
+            get { return _isValid; }
             set { _isValid = value; }
         }
 
@@ -87,7 +87,7 @@ namespace LORDALIX.XML
         {
             try
             {
-                return XNode.SelectSingleNode ( "text()" )?.Value;
+                return XNode.SelectSingleNode ( "text()" )?.Value ?? Default;
             }
             catch ( Exception e )
             {
@@ -628,7 +628,8 @@ namespace LORDALIX.XML
                         });
                         return Result;
                     }
-                    XmlSchema schema = XmlSchema.Read(sr, null);
+                    XmlSchema schema;
+                    using (sr) { schema = XmlSchema.Read(sr, null); }
                     settings.Schemas.Add(schema);
                     settings.ValidationType = ValidationType.Schema;
                 }
