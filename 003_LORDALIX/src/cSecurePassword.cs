@@ -59,6 +59,7 @@ namespace LORDALIX
                 }
                 catch
                 {
+                    throw;
                 }
             }
 
@@ -74,6 +75,7 @@ namespace LORDALIX
                 }
                 catch
                 {
+                    throw;
                 }
             }
 
@@ -250,7 +252,7 @@ namespace LORDALIX
                 {
                     int l = 64;
                     if (i + l > arr.Length)
-                        l = arr.Length - i - 1;
+                        l = arr.Length - i;
                     byte[] tmp = new byte[l];
                     Array.Copy(arr, i, tmp, 0, l);
                     tmp = Rsa.Encrypt(tmp, true);
