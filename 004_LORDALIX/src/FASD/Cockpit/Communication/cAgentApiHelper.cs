@@ -670,7 +670,7 @@ namespace LORDALIX.FASD.Cockpit.Communication
             try
             {
                 var url = "/lordalix/scripts/run";
-                var param = new List<cAgentApiScriptParameter>() { new cAgentApiScriptParameter(scriptParameter.ScriptCode, new cAgentApiScriptParameter.cAgentApiScriptEndPoint(scriptParameter.Endpoints[0].DeviceCode, scriptParameter.Endpoints[0].DeviceAccountCode.Value), Parameter) };
+                var param = new List<cAgentApiScriptParameter>() { new cAgentApiScriptParameter(scriptParameter.ScriptCode, new cAgentApiScriptParameter.cAgentApiScriptEndPoint(scriptParameter.Endpoints[0].DeviceCode, scriptParameter.Endpoints[0].DeviceAccountCode), Parameter) };
                 var results = await this.RequestAsync<List<cAgentRunScriptResult>>(url, new Dictionary<string, object> { { "orgCode", OrgCode } }, enumHttpMethod.post, param);
                 if (results.IsValid)
                 {
