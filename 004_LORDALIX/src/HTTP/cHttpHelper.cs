@@ -32,7 +32,7 @@ namespace LORDALIX.HTTP
         /// </summary>
         static cHttpHelper()
         {
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12 | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls | SecurityProtocolType.Ssl3;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             ServicePointManager.Expect100Continue = true;
             ServicePointManager.ServerCertificateValidationCallback += CustomCertificateValidation;
         }
@@ -147,7 +147,8 @@ namespace LORDALIX.HTTP
                         }
                         catch
                         {
-                            // Ignore errors
+                            // Body could not be read
+                            RetVal.IsOk = false;
                         }
                     }
                 }
@@ -224,6 +225,7 @@ namespace LORDALIX.HTTP
             catch
             {
                 RetVal.Status = System.Net.HttpStatusCode.NotImplemented;
+                RetVal.IsOk = false;
             }
             return RetVal;
         }
@@ -257,7 +259,8 @@ namespace LORDALIX.HTTP
                         }
                         catch
                         {
-                            // Ignore errors
+                            // Body could not be read
+                            Res.IsOk = false;
                         }
                     }
                 }
