@@ -20,7 +20,7 @@ namespace LORDALIX.Logging
 
                 if(Content != null)
                 {
-                    Message.Add("returned content (" + response.Content.Headers.ContentType.CharSet + "):");
+                    Message.Add("returned content (" + response.Content?.Headers.ContentType?.CharSet + "):");
                     Message.Add(Content);
                 }
 
