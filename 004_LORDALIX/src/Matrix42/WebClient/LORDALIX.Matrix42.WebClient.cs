@@ -56,7 +56,7 @@ namespace LORDALIX.Matrix42.WebClient
         public static cLogger Logger;
         public static bool UseSSLDefault = true;
         public static bool IgnoreSSLFaults = false;
-        public static bool NetworkAvailable { get; private set; } = false;
+        public static bool NetworkAvailable { get; private set; } = NetworkInterface.GetIsNetworkAvailable();
         public static int DefaultTimeout = 120;
 
         /// <summary>
@@ -151,6 +151,7 @@ namespace LORDALIX.Matrix42.WebClient
                                              DecompressionMethods.Deflate;
             handler.UseCookies = true;
 
+            Http?.Dispose();
             Http = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(DefaultTimeout)};
 
             if (Credentials == null && BearerToken != null)
@@ -571,7 +572,8 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 var RetVal = new cM42UserInfoResult();
 
-                var m42 = new cM42WebClient(m42Server, null, UseSSL, Credentials);
+                using (var m42 = new cM42WebClient(m42Server, null, UseSSL, Credentials))
+                {
 
                 var reason = await m42.Open();
                 if (reason != eReason.ok)
@@ -636,7 +638,8 @@ namespace LORDALIX.Matrix42.WebClient
                     return RetVal;
                 }
 
-                var m42_2 = new cM42WebClient(m42Server, null);
+                using (var m42_2 = new cM42WebClient(m42Server, userLanguage))
+                {
                 m42_2.SetBearerToken(_AccessToken);
                 reason = await m42_2.Open();
                 if (reason != eReason.ok)
@@ -645,7 +648,7 @@ namespace LORDALIX.Matrix42.WebClient
                     return RetVal;
                 }
 
-                var r = await m42.GetUserInfoAsync();
+                var r = await m42_2.GetUserInfoAsync();
                 if (r == null || (r.Reason != eReason.ok))
                 {
                     RetVal.Reason = r.Reason;
@@ -656,6 +659,8 @@ namespace LORDALIX.Matrix42.WebClient
                 r.BearerValidUntil = payload.dtExpiered;
 
                 return r;
+                }
+                }
             }
             catch (Exception ex)
             {
@@ -692,8 +697,8 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 cM42UserInfoResult RetVal = new cM42UserInfoResult();
-                var m42 = new cM42WebClient(m42Server, null, UseSSL);
-
+                using (var m42 = new cM42WebClient(m42Server, userLanguage, UseSSL))
+                {
                 var reason = await m42.LogonWithApiKeyAsync(Token);
                 if (reason != eReason.ok)
                 {
@@ -711,6 +716,7 @@ namespace LORDALIX.Matrix42.WebClient
                 }
 
                 return RetVal;
+                }
             }
             catch (Exception ex)
             {
@@ -730,8 +736,8 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 cM42UserInfoResult RetVal = new cM42UserInfoResult();
-                var m42 = new cM42WebClient(m42Server, null, UseSSL);
-
+                using (var m42 = new cM42WebClient(m42Server, userLanguage, UseSSL))
+                {
                 m42.SetBearerToken(AccessToken);
 
                 var reason = await m42.Open();
@@ -755,6 +761,7 @@ namespace LORDALIX.Matrix42.WebClient
                 }
 
                 return RetVal;
+                }
             }
             catch (Exception ex)
             {
@@ -832,7 +839,7 @@ namespace LORDALIX.Matrix42.WebClient
         {
             if (Http == null)
             {
-                return 1;
+                return -1;
             }
 
             var strParam = "";
@@ -856,7 +863,7 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 var resHttp = await HttpEnh.GetAsync(strUrl);
-                Report?.Invoke(strUrl2, 200, "", ReportTag);
+                Report?.Invoke(strUrl2, (int)resHttp.StatusCode, resHttp.IsSuccessStatusCode ? "" : resHttp.ReasonPhrase, ReportTag);
                 if (!resHttp.IsSuccessStatusCode)
                 {
                     return -1;
@@ -1185,7 +1192,7 @@ namespace LORDALIX.Matrix42.WebClient
         public static void IgnoreHttpsCertificateErrors()
         {
             ServicePointManager.ServerCertificateValidationCallback += CustomCertificateValidation;
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3 | SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
         }
 
         public static bool CustomCertificateValidation(Object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors error)
@@ -1350,7 +1357,7 @@ namespace LORDALIX.Matrix42.WebClient
         public async Task PublishWorkflow(string WorkflowId)
         {
             var Content = GetObjectDataContent(WorkflowId.ToLowerInvariant(), "PLSLXamlComponentType");
-            await HttpEnh.PutAsync(constWorkflowPublish, Content);
+            (await HttpEnh.PutAsync(constWorkflowPublish, Content)).EnsureSuccessStatusCode();
         }
 
         public async Task SetComplianceRuleState(string CoRuId, bool Enabled)
@@ -1363,7 +1370,7 @@ namespace LORDALIX.Matrix42.WebClient
                 url = constCoRuEnable;
             }
 
-            await HttpEnh.PostAsync(url, Content);
+            (await HttpEnh.PostAsync(url, Content)).EnsureSuccessStatusCode();
         }
 
         public async Task<int> GetComplianceRuleState(string CoRuCommonClassId, CancellationToken? Token)
