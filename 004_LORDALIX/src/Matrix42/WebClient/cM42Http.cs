@@ -36,7 +36,10 @@ namespace LORDALIX.Matrix42.WebClient
                         case HttpStatusCode.Unauthorized:
                         case HttpStatusCode.NotAcceptable:
                             if (await WebClient.RefreshHttp() == cM42WebClient.enumRefreshResult.validAuth)
-                                res = await WebClient.Http.GetAsync(requestUri);
+                            {
+                                res.Dispose();
+                                res = await WebClient.Http.GetAsync(requestUri, Token);
+                            }
                             break;
                     }
                     return res;
@@ -102,13 +105,14 @@ namespace LORDALIX.Matrix42.WebClient
         {
             if (await WebClient.TryRefreshHttp())
             {
+                var retryContent = await CloneContentAsync(content);
                 var res = await WebClient.Http.PostAsync(requestUri, content, Token);
                 switch (res.StatusCode)
                 {
                     case HttpStatusCode.Unauthorized:
                     case HttpStatusCode.NotAcceptable:
                         if (await WebClient.RefreshHttp() == cM42WebClient.enumRefreshResult.validAuth)
-                            res = await WebClient.Http.PostAsync(requestUri, content, Token);
+                            res = await WebClient.Http.PostAsync(requestUri, retryContent, Token);
                         break;
                 }
                 return res;
@@ -125,19 +129,29 @@ namespace LORDALIX.Matrix42.WebClient
         {
             if (await WebClient.TryRefreshHttp())
             {
-                var res = await WebClient.Http.PutAsync(requestUri, content);
+                var retryContent = await CloneContentAsync(content);
+                var res = await WebClient.Http.PutAsync(requestUri, content, Token);
                 switch (res.StatusCode)
                 {
                     case HttpStatusCode.Unauthorized:
                     case HttpStatusCode.MethodNotAllowed:
                     case HttpStatusCode.NotAcceptable:
                         if (await WebClient.RefreshHttp() == cM42WebClient.enumRefreshResult.validAuth)
-                            res = await WebClient.Http.PutAsync(requestUri, content, Token);
+                            res = await WebClient.Http.PutAsync(requestUri, retryContent, Token);
                         break;
                 }
                 return res;
             }
             return null;
+        }
+
+        private static async Task<HttpContent> CloneContentAsync(HttpContent content)
+        {
+            if (content == null) return null;
+            var clone = new ByteArrayContent(await content.ReadAsByteArrayAsync());
+            foreach (var header in content.Headers)
+                clone.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            return clone;
         }
 
     }
