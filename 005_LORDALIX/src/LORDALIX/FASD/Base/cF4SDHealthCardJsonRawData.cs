@@ -226,11 +226,11 @@ namespace LORDALIX.FASD.Base
                         currentTableObject.TimeFrames[0, 1] = DateTime.Today;
 
                         // Each later frame i covers one whole day counting back from today, e.g.
-                        // for i = 2 with today 10th it spans from the 8th back to the 7th, stored
+                        // for i = 2 with today 10th it spans from the 9th back to the 8th, stored
                         // later date first.
                         for (int i = 1; i < currentTableObject.TimeFrames.GetLength(0); i++)
                         {
-                            DateTime time = DateTime.Today.AddDays(-i);
+                            DateTime time = DateTime.Today.AddDays(1 - i);
                             currentTableObject.TimeFrames[i, 0] = time;
                             currentTableObject.TimeFrames[i, 1] = time.AddDays(-1);
                         }
