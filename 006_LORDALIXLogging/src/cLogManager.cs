@@ -184,6 +184,7 @@ namespace LORDALIX.Logging {
                         {
                             serial++;
                         }
+                        else return null;
                     }
                 }
             } catch {
