@@ -270,6 +270,8 @@ namespace LORDALIX.Logging {
                 } while (Entry != null);
             } catch {
                 // ignore in release/production settings
+                lock (myBuffer) { myConsumer = null; }
+                MyResetEvent.Set();
             }
         }
 
@@ -309,7 +311,7 @@ namespace LORDALIX.Logging {
                         InheritanceFlags.ObjectInherit;
 
                 PropagationFlags propagationFlags =
-                    PropagationFlags.InheritOnly;
+                    PropagationFlags.None;
 
                 FileSystemAccessRule fileSystemAccessRule = new FileSystemAccessRule(securityIdentifier, fileSystemRights, inheritanceFlags, propagationFlags, AccessControlType.Allow);
                 DirectorySecurity directorySecurity = Directory.GetAccessControl(Path);
@@ -395,6 +397,7 @@ namespace LORDALIX.Logging {
 
         private static void SetInstance(cLogManagerFile LM)
         {
+            if (LM == null) return;
             cLogManager.Instance = LM;
             cLogManager.DefaultLogger = LM.GetLogger();
         }
@@ -421,7 +424,7 @@ namespace LORDALIX.Logging {
         public static string GetDefaultPath(bool LocalMachine, Assembly A = null, string Name = null, string SubFolder = null) {
 
             Assembly instA = A;
-            if (instA == null) instA = Assembly.GetExecutingAssembly();
+            if (instA == null) instA = Assembly.GetEntryAssembly();
 
             string FilePath;
             if (LocalMachine) {
