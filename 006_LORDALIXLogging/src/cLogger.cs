@@ -172,7 +172,10 @@ namespace LORDALIX.Logging {
             string loggingOriginatingMethodName = callerName;
             try
             {
-                MethodBase method = new System.Diagnostics.StackTrace().GetFrame(1).GetMethod();
+                System.Diagnostics.StackTrace trace = new System.Diagnostics.StackTrace();
+                int frameIndex = 1;
+                while (trace.GetFrame(frameIndex).GetMethod().DeclaringType == typeof(cLogger) || trace.GetFrame(frameIndex).GetMethod().DeclaringType == typeof(cLogManager)) frameIndex++;
+                MethodBase method = trace.GetFrame(frameIndex).GetMethod();
                 loggingOriginatingMethodName = method.DeclaringType.Name + "." + method.Name;
             }
             catch
