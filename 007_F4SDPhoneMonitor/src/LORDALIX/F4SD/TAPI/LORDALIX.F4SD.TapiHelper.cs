@@ -181,7 +181,14 @@ namespace LORDALIX.F4SD.TAPI
             if (addr != null)
             {
                 // register as monitor for audio calls (media type 8), callback instance 2
-                token = tobj.RegisterCallNotifications(addr, true, false, 8, 2);
+                try
+                {
+                    token = tobj.RegisterCallNotifications(addr, true, false, 8, 2);
+                }
+                catch (Exception ex)
+                {
+                    cLogManager.LogException(ex);
+                }
             }
 
         }
