@@ -399,6 +399,6 @@ namespace VelbeNo.CLMgrLib
         void GetMSNs([In] ref System.Guid riid, out System.IntPtr ppIClMSNs);
         
         [MethodImplAttribute(MethodImplOptions.InternalCall)]
-        void GetGroupMembership([In] uint celt, [Out] [MarshalAs(UnmanagedType.Interface)] IClUser grpIds, out uint pceltFetched);
+        void GetGroupMembership([In] uint celt, [Out] [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] uint[] grpIds, out uint pceltFetched);
     }
 }
