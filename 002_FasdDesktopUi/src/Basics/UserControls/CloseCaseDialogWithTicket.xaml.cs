@@ -3059,13 +3059,15 @@ namespace FasdDesktopUi.Basics.UserControls
         }
 
         /// <summary>
-        /// Escape in any of the comboboxes runs the same focus handling as a closed dropdown.
+        /// Escape in an open combobox closes it through the ComboBox itself, so the close handler
+        /// runs once from the real close; while the list is closed the key is left to the ComboBox.
         /// </summary>
         private void Combobox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Escape)
+            if (e.Key == Key.Escape && sender is ComboBox comboBox && comboBox.IsDropDownOpen)
             {
-                DropDownClosed(sender, e);
+                comboBox.IsDropDownOpen = false;
+                e.Handled = true;
             }
         }
         
