@@ -137,8 +137,8 @@ namespace FasdDesktopUi.Basics.UiActions
                 }
 
 
-                // This output is written to the protocol whenever no protocol language is
-                // configured, so the entry then carries Undefined rather than Success or Cancel.
+                // This output is written to the protocol on cancel when no protocol language is
+                // configured, so that entry then carries Undefined rather than Cancel.
                 cQuickActionOutputSingle protocolResults = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() // empty default result code
                 { ResultCode = enumQuickActionSuccess.Undefined });
 
@@ -148,6 +148,9 @@ namespace FasdDesktopUi.Basics.UiActions
                 {
                     cQuickActionStatusMonitorModel.cQuickActionStep.SetQuickActionStepStatuses(StatusMonitor.QuickActionData.ActionSteps, this.LocalQuickAction.Name,  cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.main, enumQuickActionRevisionStatus.FinishedSuccessfull);
                     cQuickActionStatusMonitorModel.cQuickActionStep.SetQuickActionStepStatuses(StatusMonitor.QuickActionData.ActionSteps, this.LocalQuickAction.Name, cQuickActionStatusMonitorModel.cQuickActionStep.enumActionStepType.running, enumQuickActionRevisionStatus.FinishedSuccessfull);
+
+                    protocolResults = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput()
+                    { ResultCode = enumQuickActionSuccess.Success});
 
                     if (cF4SDCockpitXmlConfig.Instance.HealthCardConfig.ProtocollLanguage != null)
                     {
