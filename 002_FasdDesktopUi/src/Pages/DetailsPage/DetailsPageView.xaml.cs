@@ -580,6 +580,10 @@ namespace FasdDesktopUi.Pages.DetailsPage
                 if (!(sender is FrameworkElement gottenElement) || Window.GetWindow(gottenElement) != this)
                     return;
 
+                // An element still lifted from an earlier focus goes back to its slot first.
+                if (FocusDecorator.Child is FrameworkElement previousElement && previousElement != gottenElement)
+                    cFocusInvoker.InvokeLostFocus(previousElement, e);
+
                 FocusBorder.Visibility = Visibility.Visible;
                 var placeHolder = new FrameworkElement
                 {
