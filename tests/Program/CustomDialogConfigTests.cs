@@ -21,6 +21,7 @@ namespace F4SD.Tests.Program
             Assert.Equal(2, config.CustomDialogContainers["ForwardTicket"].StateContainerElements.Count);
             Assert.Equal(new[] { "M42Wpm-Tickets" }, config.GetRequiredTables(new List<enumFasdInformationClass> { enumFasdInformationClass.Ticket }).ToArray());
             Assert.Empty(config.GetRequiredTables(new List<enumFasdInformationClass> { enumFasdInformationClass.User }));
+            Assert.Equal(new[] { "M42Wpm-Tickets" }, config.GetRequiredTables(new List<enumFasdInformationClass> { enumFasdInformationClass.User, enumFasdInformationClass.Ticket }).ToArray());
         }
     }
 }
