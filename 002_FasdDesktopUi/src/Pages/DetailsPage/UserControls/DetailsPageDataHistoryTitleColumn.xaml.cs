@@ -460,6 +460,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             if (rowsToAdd > 0)
             {
                 int rowCount = MainGrid.RowDefinitions.Count;
+                // Set every existing row to visible, so rows hidden by an earlier refresh show again
+                MainGrid.RowDefinitions.ToList().ForEach(rowDefinitions => rowDefinitions.Height = new GridLength(35));
                 // New rows continue the numbering: with 4 rows and rowsToAdd 3, rows 4, 5 and 6
                 // are created.
                 for (int i = rowCount; i < rowsToAdd + rowCount; i++)
