@@ -45,7 +45,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 
         /// <summary>
         /// Walks the new list and the old list side by side and reports a change when any pair
-        /// differs in WidgetTitleCount or WidgetDetailCount, when the new list has more entries, or
+        /// differs in WidgetTitleCount or WidgetDetailCount, when the lists differ in length, or
         /// when either side is null. For example, old counts (2,3),(1,1) against new (2,3),(1,2)
         /// gives true. An exception is logged, and the result gathered so far is returned.
         /// </summary>
@@ -75,6 +75,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
                             break;
                         }
                     }
+                    result |= oldEnum.MoveNext();
                 }
                 else
                 {
@@ -314,17 +315,20 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         }
 
         /// <summary>
-        /// Returns without doing anything until WidgetDataList holds at least one entry, so the
-        /// first data must be assigned through the property. Entries are matched by position, and a
-        /// new list longer than the stored one compares its extra entries against null, which
-        /// counts as changed.
+        /// While WidgetDataList holds no entry, a non-empty argument is stored whole through the
+        /// property. Entries are matched by position, and a new list longer than the stored one
+        /// compares its extra entries against null, which counts as changed.
         /// </summary>
         public void UpdateWidgetData(List<List<cWidgetValueModel>> widgetData)
         {
             try
             {
                 if (WidgetDataList == null || WidgetDataList.Count == 0)
+                {
+                    if (widgetData?.Count > 0)
+                        WidgetDataList = widgetData;
                     return;
+                }
 
                 var widgetDataEnum = WidgetDataList.GetEnumerator();
                 for (int i = 0; i < widgetData.Count; ++i)
