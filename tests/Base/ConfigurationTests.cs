@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using LORDALIX.FASD.Base;
+using LORDALIX.XML;
 using Xunit;
 
 namespace F4SD.Tests.Base
@@ -66,6 +67,40 @@ namespace F4SD.Tests.Base
             Assert.Equal(new[] { "Complete" }, config.HealthCards.Keys);
             Assert.Equal(new List<enumFasdInformationClass> { enumFasdInformationClass.User, enumFasdInformationClass.Computer }, config.HealthCards["Complete"].InformationClasses);
             Assert.Contains("agnt-computer", cHealthCard.GetRequiredTables(config.HealthCards["Complete"]));
+        }
+
+        [Fact]
+        public void AConfigurationWhoseSchemaIsMissingIsNotLoaded()
+        {
+            var location = new cXmlFileLocation { LocationType = cXmlFileLocation.enumXmlLocationType.StringContent, StringContent = CopyTemplatesXml };
+            var root = cXmlParser.OpenXmlDocument(new List<cXmlFileLocation> { location }, out cXmlParser parser, "F4SD-CopyTemplate-Configuration", "F4SD-Missing-Configuration.xsd");
+
+            Assert.Null(root);
+            Assert.False(parser.IsValid);
+        }
+
+        [Fact]
+        public void AGlobalTranslatorWithARepeatedNameLeavesTheOtherTranslators()
+        {
+            var xml = @"<F4SD-HealthCard-Configuration><Global-Translations>
+                <Translator Name=""OnOff"" /><Translator Name=""OnOff"" /><Translator Name=""YesNo"" /></Global-Translations>
+                <HealthCards /></F4SD-HealthCard-Configuration>";
+
+            var config = (cF4SDHealthCardConfig)cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.healthCard, xml);
+
+            Assert.Equal(new[] { "OnOff", "YesNo" }, config.Prerequisites.Translations.Keys);
+        }
+
+        [Fact]
+        public void TheDistinguishedNameFilterFindsOneLetterParts()
+        {
+            var xml = @"<F4SD-HealthCard-Configuration><Global-Computations>
+                <Computation-FilterDistinguishedName Name=""Country"" ValueTable=""agnt-user"" ValueColumn=""Dn"" Type=""C"" IndexOfType=""0"" /></Global-Computations>
+                <HealthCards /></F4SD-HealthCard-Configuration>";
+
+            var config = (cF4SDHealthCardConfig)cFasdBaseConfig.GetConfigByType(enumFasdConfigurationType.healthCard, xml);
+
+            Assert.Equal("DE", config.Prerequisites.Computations["Country"].Compute(new object[] { "CN=Anna Peters,OU=Sales,O=Example,C=DE" }));
         }
     }
 }
