@@ -656,17 +656,17 @@ namespace LORDALIX.FASD.Base
                 double? valin = cF4SDHealthCardRawData.GetDouble(UnderlyingValue, 0);
                 if (!valin.HasValue) { return string.Empty; }
 
-                if (valin.Value < 0.000001)
+                if (valin.Value > 0 && valin.Value < 0.000001)
                 {
                     return (valin.Value * 1000000000).ToString("0") + " nHz";
                 }
 
-                if (valin.Value < 0.001)
+                if (valin.Value > 0 && valin.Value < 0.001)
                 {
                     return (valin.Value * 1000000).ToString("0") + " µHz";
                 }
 
-                if (valin.Value < 1)
+                if (valin.Value > 0 && valin.Value < 1)
                 {
                     return (valin.Value * 1000).ToString("0") + " mHz";
                 }
