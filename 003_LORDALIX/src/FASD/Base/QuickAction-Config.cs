@@ -110,7 +110,7 @@ namespace LORDALIX.FASD.Base
                     if (!string.IsNullOrWhiteSpace(InformationClass))
                     {
                         var icArray = InformationClass.Split(new[] { ' ' });
-                        if (icArray.Length < 0)
+                        if (!icArray.Any(ic => Enum.TryParse<enumFasdInformationClass>(ic, out _)))
                         {
                             Parser.AddInvalidAttribute(XNode, null, "InformationClass", LogLevels.ERROR);
                             return;
