@@ -1765,7 +1765,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     else
                     {
                         // Appending the plain notes keeps the two versions matching in content.
-                        finalHtmlBuilder.Append(textBuilder);
+                        finalHtmlBuilder.Append(System.Net.WebUtility.HtmlEncode(textBuilder.ToString()));
                     }
                 }
 
