@@ -419,6 +419,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void CollapseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CollapseButton_Click();
+            e.Handled = true;
         }
     }
 }

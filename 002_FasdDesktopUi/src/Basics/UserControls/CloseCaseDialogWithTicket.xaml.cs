@@ -2609,6 +2609,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void TicketRelation_TouchDown(object sender, TouchEventArgs e)
         {
             TicketRelation_Click(sender);
+            e.Handled = true;
         }
 
         private void TicketRelation_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -2649,6 +2650,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void EditCaseNotesButton_TouchDown(object sender, TouchEventArgs e)
         {
             EditCaseNotesButton_Click();
+            e.Handled = true;
         }
 
         /// <summary>
@@ -2849,6 +2851,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void TicketSelectionBorder_TouchDown(object sender, TouchEventArgs e)
         {
             TicketSelectionBorder_Click();
+            e.Handled = true;
         }
 
         /// <summary>

@@ -270,6 +270,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void MenuItemBorder_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
             MenuItemBorder_Click();
+            e.Handled = true;
         }
 
 

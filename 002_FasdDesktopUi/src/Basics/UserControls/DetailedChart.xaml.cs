@@ -439,6 +439,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
 
         private void CloseButton_Click()

@@ -854,6 +854,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
 
         /// <summary>
@@ -884,6 +885,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void ChangeChartType_TouchDown(object sender, TouchEventArgs e)
         {
             ChangeChartType_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>

@@ -151,6 +151,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void FunctionMarker_TouchDown(object sender, TouchEventArgs e)
         {
             FunctionMarker_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ public partial class LoginMask : UserControl
     private void ShowPasswordIcon_TouchDown(object sender, TouchEventArgs e)
     {
         ShowPasswordIcon_Click();
+        e.Handled = true;
     }
 
     private void DialogButton_Click(object sender)
@@ -77,5 +78,6 @@ public partial class LoginMask : UserControl
     private void DialogButton_TouchDown(object sender, TouchEventArgs e)
     {
         DialogButton_Click(sender);
+        e.Handled = true;
     }
 }

@@ -304,7 +304,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		/// These are async void because WPF event handlers must return void. Exceptions from
 		/// MenuItem_Click are not caught here.
 		/// </summary>
-		private async void MenuItem_TouchDown(object sender, TouchEventArgs e) { await MenuItem_Click(sender); }
+		private async void MenuItem_TouchDown(object sender, TouchEventArgs e) { e.Handled = true; await MenuItem_Click(sender); }
 		private async void MenuItem_MouseUp(object sender, MouseButtonEventArgs e) { await MenuItem_Click(sender); }
 
 		/// <summary>
@@ -321,7 +321,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		}
 
 		private void MoreButton_MouseUp(object sender, MouseButtonEventArgs e) { MoreButton_Click(); }
-		private void MoreButton_TouchDown(object sender, TouchEventArgs e) { MoreButton_Click(); }
+		private void MoreButton_TouchDown(object sender, TouchEventArgs e) { MoreButton_Click(); e.Handled = true; }
 
 		/// <summary>
 		/// OpenCloseCaseDialogsAsync decides whether the current case may be left. Only when it
@@ -360,7 +360,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		}
 
 		private async void SearchButton_MouseUp(object sender, MouseButtonEventArgs e) { await SearchButton_Click(); }
-		private async void SearchButton_TouchDown(object sender, TouchEventArgs e) { await SearchButton_Click(); }
+		private async void SearchButton_TouchDown(object sender, TouchEventArgs e) { e.Handled = true; await SearchButton_Click(); }
 
 
 		/// <summary>
@@ -396,7 +396,7 @@ namespace FasdDesktopUi.Basics.UserControls
 			}
 		}
 
-		private void NotepadButton_TouchDown(object sender, TouchEventArgs e) { NotepadButton_Click(); }
+		private void NotepadButton_TouchDown(object sender, TouchEventArgs e) { NotepadButton_Click(); e.Handled = true; }
 		private void NotepadButton_MouseUp(object sender, MouseButtonEventArgs e) { NotepadButton_Click(); }
 
 		/// <summary>

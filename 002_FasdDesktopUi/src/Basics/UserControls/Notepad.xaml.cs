@@ -254,6 +254,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		private void CopyIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			CopyIcon_Click(sender);
+			e.Handled = true;
 		}
 
 		private void CopyIcon_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -284,6 +285,7 @@ namespace FasdDesktopUi.Basics.UserControls
 			{
 				IsUndocked = !IsUndocked;
 				IsUndockedChanged?.Invoke(this, IsUndocked);
+				e.Handled = true;
 			}
 			catch (Exception ex)
 			{
@@ -680,6 +682,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		private void CloseNotepadIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			CloseNotepad();
+			e.Handled = true;
 		}
 
 		/// <summary>
@@ -723,6 +726,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		private void LockNotepadIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			LockNotepad();
+			e.Handled = true;
 		}
 
 		/// <summary>

@@ -158,7 +158,7 @@ namespace FasdDesktopUi.Basics.UserControls
 			}
 		}
 
-		private void LockButton_TouchDown(object sender, TouchEventArgs e) { LockButton_Click(sender); }
+		private void LockButton_TouchDown(object sender, TouchEventArgs e) { LockButton_Click(sender); e.Handled = true; }
 		private void LockButton_MouseUp(object sender, MouseButtonEventArgs e) { LockButton_Click(sender); }
 
 		private void CloseButton_Click()
@@ -186,7 +186,7 @@ namespace FasdDesktopUi.Basics.UserControls
 			}
 		}
 
-		private void CloseButton_TouchDown(object sender, TouchEventArgs e) { CloseButton_Click(); }
+		private void CloseButton_TouchDown(object sender, TouchEventArgs e) { CloseButton_Click(); e.Handled = true; }
 		private void CloseButton_MouseUp(object sender, MouseButtonEventArgs e) { CloseButton_Click(); }
 
 		private void BackButton_Click()
@@ -200,6 +200,6 @@ namespace FasdDesktopUi.Basics.UserControls
 		}
 
 		private void BackButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) { BackButton_Click(); }
-		private void BackButton_TouchDown(object sender, TouchEventArgs e) { BackButton_Click(); }
+		private void BackButton_TouchDown(object sender, TouchEventArgs e) { BackButton_Click(); e.Handled = true; }
 	}
 }

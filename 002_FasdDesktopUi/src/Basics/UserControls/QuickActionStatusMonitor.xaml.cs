@@ -1142,6 +1142,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		private void CloseButton_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
 		{
 			this.CloseButton_Click();
+			e.Handled = true;
 		}
 		#endregion
 		#endregion
@@ -1339,6 +1340,7 @@ namespace FasdDesktopUi.Basics.UserControls
 		private void ExecuteButton_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
 		{
 			this.ExecuteButton_Click();
+			e.Handled = true;
 		}
 
 		/// <summary>
@@ -1403,6 +1405,7 @@ namespace FasdDesktopUi.Basics.UserControls
 
 		private async void CopyButton_TouchDown(object sender, TouchEventArgs e)
 		{
+			e.Handled = true;
 			await this.CopyButton_Click();
 		}
 		#endregion

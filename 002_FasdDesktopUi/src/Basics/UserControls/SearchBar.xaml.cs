@@ -440,6 +440,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void SearchButton_TouchDown(object sender, TouchEventArgs e)
         {
             SearchButton_Click();
+            e.Handled = true;
         }
         #endregion
         #region CloseButton
@@ -503,6 +504,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
         #endregion
         #endregion

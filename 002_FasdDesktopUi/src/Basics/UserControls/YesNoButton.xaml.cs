@@ -194,6 +194,7 @@ namespace FasdDesktopUi.Basics.UserControls
         private void DialogButton_TouchDown(object sender, TouchEventArgs e)
         {
             DialogButton_Click(sender);
+            e.Handled = true;
         }
 
         public delegate void BooleanEventHandlerDelegate(object sender, BooleanEventArgs e);

@@ -346,6 +346,7 @@ namespace FasdDesktopUi.Pages.CustomMessageBox
         private void Close_TouchDown(object sender, TouchEventArgs e)
         {
             Close_Click();
+            e.Handled = true;
         }
 
         /// <summary>

@@ -373,7 +373,7 @@ namespace FasdDesktopUi.Pages.DetailsPage
         }
 
         private void SettingsButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) { SettingsButton_Click(); }
-        private void SettingsButton_TouchDown(object sender, TouchEventArgs e) { SettingsButton_Click(); }
+        private void SettingsButton_TouchDown(object sender, TouchEventArgs e) { SettingsButton_Click(); e.Handled = true; }
 
         #endregion
 

@@ -336,6 +336,7 @@ namespace FasdDesktopUi.Pages.PhoneSettingsPage
         private void DialogButton_TouchDown(object sender, TouchEventArgs e)
         {
             DialogButton_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -349,6 +350,7 @@ namespace FasdDesktopUi.Pages.PhoneSettingsPage
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             this.Close();
+            e.Handled = true;
         }
     }
 }

@@ -176,6 +176,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void CloseButton_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
             Close();
+            e.Handled = true;
         }
         /// <summary>
         /// Async void, so any exception is caught and logged here, because nothing awaits this
@@ -506,6 +507,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void ConfirmButton_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
             ConfirmButton_Click(sender);
+            e.Handled = true;
         }
 
 

@@ -434,6 +434,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
 
         /// <summary>
@@ -492,6 +493,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void Flag_TouchDown(object sender, TouchEventArgs e)
         {
             this.Flag_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -586,6 +588,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void ColorModeIcon_TouchDown(object sender, TouchEventArgs e)
         {
             this.ColorModeIcon_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -825,6 +828,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void HighlightColorBorder_TouchDown(object sender, TouchEventArgs e)
         {
             this.HighlightColorBorder_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -857,6 +861,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void SmallViewTextBlock_TouchDown(object sender, TouchEventArgs e)
         {
             this.SmallViewTextBlock_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary> Occurs when the mouse button is released. </summary>
@@ -895,6 +900,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void FavouritePositionTextBlock_TouchDown(object sender, TouchEventArgs e)
         {
             this.FavouritePositionTextBlock_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary> Occurs when the mouse button is released. </summary>
@@ -1035,6 +1041,7 @@ namespace FasdDesktopUi.Pages.SettingsPage
         private void ApplyZoomButton_TouchDown(object sender, TouchEventArgs e)
         {
             this.ApplyZoomButton_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>

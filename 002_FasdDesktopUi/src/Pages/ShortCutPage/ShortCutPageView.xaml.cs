@@ -515,6 +515,7 @@ namespace FasdDesktopUi.Pages.ShortCutPage
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
 
         #endregion

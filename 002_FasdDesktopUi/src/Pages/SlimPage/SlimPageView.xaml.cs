@@ -129,10 +129,10 @@ namespace FasdDesktopUi.Pages.SlimPage
         }
 
         private void DetailsPageButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) { ShowDetailsPage(); }
-        private void DetailsPageButton_TouchDown(object sender, TouchEventArgs e) { ShowDetailsPage(); }
+        private void DetailsPageButton_TouchDown(object sender, TouchEventArgs e) { ShowDetailsPage(); e.Handled = true; }
 
         private void CloseButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) { Close(); }
-        private void CloseButton_TouchDown(object sender, TouchEventArgs e) { Close(); }
+        private void CloseButton_TouchDown(object sender, TouchEventArgs e) { Close(); e.Handled = true; }
 
         /// <summary>
         /// Closing only hides the window, after the open case has been closed (or the agent decided

@@ -96,7 +96,7 @@ namespace FasdDesktopUi.Pages.SplashScreenView {
         }
 
         private void MinimizeButton_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) => MinimizeButton_Click();
-        private void MinimizeButton_TouchDown(object sender, TouchEventArgs e) => MinimizeButton_Click();
+        private void MinimizeButton_TouchDown(object sender, TouchEventArgs e) { MinimizeButton_Click(); e.Handled = true; }
     }
 
 

@@ -726,6 +726,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void CollapseButton_TouchDown(object sender, TouchEventArgs e)
         {
             ToggleVerticalCollapseDetails(true);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -739,6 +740,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void UnCollapseButton_TouchDown(object sender, TouchEventArgs e)
         {
             ToggleVerticalCollapseDetails(false);
+            e.Handled = true;
         }
 
         /// <summary>

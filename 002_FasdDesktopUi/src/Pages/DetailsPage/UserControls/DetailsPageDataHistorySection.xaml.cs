@@ -300,6 +300,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void HorizontalCollapse_TouchDown(object sender, TouchEventArgs e)
         {
             RaiseHorizontalCollapseClickedEvent();
+            e.Handled = true;
         }
 
         public int ShownValueColumnsCount { get; set; } = 7;
@@ -590,6 +591,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void LockIcon_TouchDown(object sender, TouchEventArgs e)
         {
             LockIcon_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>

@@ -210,6 +210,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
             if (!(e.Source is FunctionMarker))
             {
                 RaiseStatusBorderClickedEvent();
+                e.Handled = true;
             }
         }
 
@@ -650,6 +651,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void TitleTouchedEvent(object sender, TouchEventArgs e)
         {
             Title_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>

@@ -875,6 +875,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void TitleRowBorder_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
             RaiseStatusBorderClickedEvent();
+            e.Handled = true;
         }
 
         /// <summary>

@@ -615,6 +615,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		private void HeadingIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			this.HeadingIcon_Click(sender);
+			e.Handled = true;
 		}
 
 
@@ -671,6 +672,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		private void SwapIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			this.SwapIcon_Click(sender);
+			e.Handled = true;
 		}
 
 
@@ -708,6 +710,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 
 		private async void CopyIcon_TouchDown(object sender, TouchEventArgs e)
 		{
+			e.Handled = true;
 			await this.CopyIcon_Click(sender);
 		}
 
@@ -738,6 +741,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		private void EditTicketIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			this.EditTicketIcon_Click();
+			e.Handled = true;
 		}
 
 		/// <summary>
@@ -763,6 +767,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		private void SaveTicketIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			this.SaveTicketIcon_Click();
+			e.Handled = true;
 		}
 
 		/// <summary>
@@ -792,6 +797,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
 		private void UndoTicketIcon_TouchDown(object sender, TouchEventArgs e)
 		{
 			this.UndoTicketIcon_Click();
+			e.Handled = true;
 		}
 
 		#endregion Private Methods

@@ -109,6 +109,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click();
+            e.Handled = true;
         }
 
         /// <summary>
@@ -198,6 +199,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void ColorModeIcon_TouchDown(object sender, TouchEventArgs e)
         {
             ColorModeIcon_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -402,6 +404,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void HighlightColorBorder_TouchDown(object sender, TouchEventArgs e)
         {
             HighlightColorBorder_Click(sender);
+            e.Handled = true;
         }
 
         #endregion

@@ -459,6 +459,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void FullSizeButton_TouchDown(object sender, TouchEventArgs e)
         {
             FullSizeButton_Click();
+            e.Handled = true;
         }
 
         private void SetStyles()
@@ -575,6 +576,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void CloseIcon_TouchDown(object sender, TouchEventArgs e)
         {
             CloseIcon_Click();
+            e.Handled = true;
         }
 
         private void CloseIcon_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)

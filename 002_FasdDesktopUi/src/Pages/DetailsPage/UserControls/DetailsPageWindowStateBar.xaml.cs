@@ -49,6 +49,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void MinimizeButton_TouchDown(object sender, TouchEventArgs e)
         {
             Minimize_Click(sender);
+            e.Handled = true;
         }
 
         private void WindowSize_Click(object sender)
@@ -69,6 +70,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void WindowSizeButton_TouchDown(object sender, TouchEventArgs e)
         {
             WindowSize_Click(sender);
+            e.Handled = true;
         }
 
         private void CloseButton_Click(object sender)
@@ -87,6 +89,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void CloseButton_TouchDown(object sender, TouchEventArgs e)
         {
             CloseButton_Click(sender);
+            e.Handled = true;
         }
 
         /// <summary>
@@ -116,6 +119,7 @@ namespace FasdDesktopUi.Pages.DetailsPage.UserControls
         private void SlimPageButton_TouchDown(object sender, TouchEventArgs e)
         {
             SlimPageButton_Click();
+            e.Handled = true;
         }
     }
 }
