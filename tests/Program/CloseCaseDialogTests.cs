@@ -14,9 +14,9 @@ namespace F4SD.Tests.Program
         {
             // the action box's Tags, as CloseCaseDialogWithTicket parses them into the ticket's Action
             var folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(folder.FullName, "002_FasdDesktopUi")))
+            while (!Directory.Exists(Path.Combine(folder.FullName, "FasdDesktopUi")))
                 folder = folder.Parent;
-            string xaml = File.ReadAllText(Path.Combine(folder.FullName, "002_FasdDesktopUi", "src", "Basics", "UserControls", "CloseCaseDialogWithTicket.xaml"));
+            string xaml = File.ReadAllText(Path.Combine(folder.FullName, "FasdDesktopUi", "src", "Basics", "UserControls", "CloseCaseDialogWithTicket.xaml"));
             var box = Regex.Match(xaml, "<ComboBox x:Name=\"TicketStatusCombobox\".*?</ComboBox>", RegexOptions.Singleline).Value;
 
             var actions = Regex.Matches(box, "Tag=\"([^\"]+)\"").Cast<Match>()
