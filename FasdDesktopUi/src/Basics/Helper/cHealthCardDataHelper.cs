@@ -3161,23 +3161,23 @@ namespace FasdDesktopUi.Basics.Helper
                 while (!stopReplace) {
                     int labelTokenIndex = output.IndexOf(".Label%");
                     int valueTokenIndex = output.IndexOf(".Value%");
-                    int weirdTokenIndex = -1;
+                    int firstTokenIndex = -1;
 
                     // The earliest of the two token ends is chosen, and -1 means none is left.
                     if (labelTokenIndex < 0) {
-                        weirdTokenIndex = valueTokenIndex;
+                        firstTokenIndex = valueTokenIndex;
                     } else if (valueTokenIndex < 0) {
-                        weirdTokenIndex = labelTokenIndex;
+                        firstTokenIndex = labelTokenIndex;
                     } else {
-                        weirdTokenIndex = Math.Min(labelTokenIndex, valueTokenIndex);
+                        firstTokenIndex = Math.Min(labelTokenIndex, valueTokenIndex);
                     }
 
-                    if (weirdTokenIndex < 0) {
+                    if (firstTokenIndex < 0) {
                         stopReplace = true;
                         continue;
                     }
 
-                    string substring = output.Substring(0, weirdTokenIndex);
+                    string substring = output.Substring(0, firstTokenIndex);
                     // The opening percent sign is the last one before the token end.
                     labelTokenIndex = substring.LastIndexOf("%");
 
@@ -3185,7 +3185,7 @@ namespace FasdDesktopUi.Basics.Helper
                         // The seven added characters cover ".Label%" or ".Value%". Example: in "a
                         // %X.Value% b" the opening sign is at 2 and the token at 4, giving a
                         // length of 4 + 7 - 2 = 9, i.e. "%X.Value%".
-                        substring = output.Substring(labelTokenIndex, weirdTokenIndex + 7 - labelTokenIndex);
+                        substring = output.Substring(labelTokenIndex, firstTokenIndex + 7 - labelTokenIndex);
                         output = output.Replace(substring, "");
                     } else {
                         // The loop also stops when no opening sign is found before the token end.

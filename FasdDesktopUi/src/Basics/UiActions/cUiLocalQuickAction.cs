@@ -120,7 +120,7 @@ namespace FasdDesktopUi.Basics.UiActions
 				cQuickActionOutput quickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown }) as cQuickActionOutput;
 
 				cQuickActionOutput itilQuickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown }) as cQuickActionOutput;
-				var returnml = new List<object>();
+				var result = new List<object>();
 				// The token is checked once, after the action has returned, so a cancel during the
 				// run still lets the action finish before it is recorded as canceled.
 				if (!token.IsCancellationRequested)
@@ -155,7 +155,7 @@ namespace FasdDesktopUi.Basics.UiActions
 					itilQuickActionOutput,
 					StatusMonitor.MeasureValues);
 					// Status text plus display time, the same shape as a history row.
-					returnml = new List<object>
+					result = new List<object>
 					{
 						cMultiLanguageSupport.GetItem("QuickAction.Revision.Status.FinishedSuccessfull"),
 						cHealthCardStateBase.GetDisplayValue(DateTime.Now)
@@ -187,7 +187,7 @@ namespace FasdDesktopUi.Basics.UiActions
 					false,
 					itilQuickActionOutput,
 					StatusMonitor.MeasureValues);
-					returnml = new List<object>
+					result = new List<object>
 					{
 						cMultiLanguageSupport.GetItem("QuickAction.Revision.Status.Canceled"),
 						cHealthCardStateBase.GetDisplayValue(DateTime.Now)
@@ -232,7 +232,7 @@ namespace FasdDesktopUi.Basics.UiActions
 						cLogManager.LogException(ex);
 					}
 				});
-				return returnml;
+				return result;
 			}
 			catch (Exception ex)
 			{

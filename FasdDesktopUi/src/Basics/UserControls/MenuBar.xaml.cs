@@ -124,8 +124,8 @@ namespace FasdDesktopUi.Basics.UserControls
 
 		private void SetUpMenuBar()
 		{
-			var thism = MethodBase.GetCurrentMethod();
-			cLogManager.LogMethodBegin(thism);
+			var CM = MethodBase.GetCurrentMethod();
+			cLogManager.LogMethodBegin(CM);
 
 			try
 			{
@@ -223,7 +223,7 @@ namespace FasdDesktopUi.Basics.UserControls
 			}
 			finally
 			{
-				cLogManager.LogMethodEnd(thism);
+				cLogManager.LogMethodEnd(CM);
 			}
 		}
 

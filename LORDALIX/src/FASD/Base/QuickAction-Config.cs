@@ -150,19 +150,19 @@ namespace LORDALIX.FASD.Base
                                     {
                                         try
                                         {
-                                            cAdjustableParameter brs = cAdjustableParameter.GetAdjustableParameterByName(apKey, apNode, Parser);
-                                            if (brs == null || !brs.IsValid)
+                                            cAdjustableParameter adjustableParameter = cAdjustableParameter.GetAdjustableParameterByName(apKey, apNode, Parser);
+                                            if (adjustableParameter == null || !adjustableParameter.IsValid)
                                             {
                                                 continue;
                                             }
 
-                                            if (AdjustableParameters.ContainsKey(brs.ParameterName))
+                                            if (AdjustableParameters.ContainsKey(adjustableParameter.ParameterName))
                                             {
-                                                Parser.AddDuplicateName(apNode, brs.ParameterName);
+                                                Parser.AddDuplicateName(apNode, adjustableParameter.ParameterName);
                                             }
                                             else
                                             {
-                                                AdjustableParameters.Add(brs.ParameterName, brs);
+                                                AdjustableParameters.Add(adjustableParameter.ParameterName, adjustableParameter);
                                             }
                                         }
                                         catch (Exception ex)
