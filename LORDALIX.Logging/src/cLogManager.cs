@@ -218,7 +218,7 @@ namespace LORDALIX.Logging {
             }
 
             //no the 2nd line of n lines that belong to the same block
-            return "".PadRight(7 + ThemesMaxLen + 16) + Entry.Line;
+            return "".PadRight(cLogger.LogLevelMaxLen + ThemesMaxLen + 16) + Entry.Line;
         }
 
         /// <summary>

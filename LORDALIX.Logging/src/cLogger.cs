@@ -143,8 +143,7 @@ namespace LORDALIX.Logging {
             try {
                 if (Level < Manager.Level) return;
 
-                var Line = Message;
-                var lle = GetFirstEntry(Level, ThemeName, Line);
+                var lle = GetFirstEntry(Level, ThemeName, Message);
                 lle.IsBlockEnd = true;
                 Manager.privLogSingleLine(lle);
             } catch {

@@ -78,8 +78,8 @@ namespace FasdDesktopUi.Basics.Helper {
 				// becomes 50 and prints "50 %". Values of 10 or more, and exact zero, lose the
 				// decimal place.
 				double? RawValWhole = (cF4SDHealthCardRawData.GetDouble(UnderlyingValue) ?? 0) * 100;
-				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return ((double)RawValWhole.Value).ToString("0.0") + " %"; }
-				else { return ((double)RawValWhole.Value).ToString("0") + " %"; }
+				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return RawValWhole.Value.ToString("0.0") + " %"; }
+				else { return RawValWhole.Value.ToString("0") + " %"; }
 			}
 			catch (Exception E) { cLogManager.LogException(E); }
 
@@ -91,8 +91,8 @@ namespace FasdDesktopUi.Basics.Helper {
 				// The value is already in percent and is not scaled, so 7.25 prints "7.3 %" (with
 				// the culture's decimal separator) and 42 prints "42 %".
 				double? RawValWhole = cF4SDHealthCardRawData.GetDouble(UnderlyingValue) ?? 0;
-				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return ((double)RawValWhole.Value).ToString("0.0") + " %"; }
-				else { return ((double)RawValWhole.Value).ToString("0") + " %"; }
+				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return RawValWhole.Value.ToString("0.0") + " %"; }
+				else { return RawValWhole.Value.ToString("0") + " %"; }
 			}
 			catch (Exception E) { cLogManager.LogException(E); }
 
@@ -104,8 +104,8 @@ namespace FasdDesktopUi.Basics.Helper {
 				// The value is in tenths of a percent, so 57 becomes 5.7 ("5.7 %") and 340 becomes
 				// 34 ("34 %").
 				double? RawValWhole = (cF4SDHealthCardRawData.GetDouble(UnderlyingValue) ?? 0) / 10;
-				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return ((double)RawValWhole.Value).ToString("0.0") + " %"; }
-				else { return ((double)RawValWhole.Value).ToString("0") + " %"; }
+				if (Math.Abs(RawValWhole.Value) < 10 && RawValWhole != 0) { return RawValWhole.Value.ToString("0.0") + " %"; }
+				else { return RawValWhole.Value.ToString("0") + " %"; }
 			}
 			catch (Exception E) { cLogManager.LogException(E); }
 
@@ -120,8 +120,7 @@ namespace FasdDesktopUi.Basics.Helper {
 
 				DateTime? ConvertedVal;
 				if (UnderlyingValue is DateTime) {
-					DateTime dateTimevalue = (DateTime)UnderlyingValue;
-					ConvertedVal = dateTimevalue;
+					ConvertedVal = (DateTime)UnderlyingValue;
 				}
 				else {
 					string strVal = cF4SDHealthCardRawData.GetString(UnderlyingValue);
@@ -151,8 +150,7 @@ namespace FasdDesktopUi.Basics.Helper {
 				cLogManager.LogEntry($"Debug - DateTime convert value: {UnderlyingValue}");
 				DateTime? ConvertedVal;
 				if (UnderlyingValue is DateTime) {
-					DateTime dateTimevalue = (DateTime)UnderlyingValue;
-					ConvertedVal = dateTimevalue;
+					ConvertedVal = (DateTime)UnderlyingValue;
 				}
 				else {
 					string strVal = cF4SDHealthCardRawData.GetString(UnderlyingValue);
@@ -197,8 +195,7 @@ namespace FasdDesktopUi.Basics.Helper {
 				cLogManager.LogEntry($"Debug - DateTime convert value: {UnderlyingValue}");
 				DateTime? ConvertedVal;
 				if (UnderlyingValue is DateTime) {
-					DateTime dateTimevalue = (DateTime)UnderlyingValue;
-					ConvertedVal = dateTimevalue;
+					ConvertedVal = (DateTime)UnderlyingValue;
 				}
 				else {
 					string strVal = cF4SDHealthCardRawData.GetString(UnderlyingValue);
@@ -270,10 +267,10 @@ namespace FasdDesktopUi.Basics.Helper {
 				double RawValueAbsDouble = Math.Abs(RawVal.Value);
 				// The steps are in factors of 1024, and the largest threshold of 1,073,741,824
 				// still fits in int arithmetic. For example, 1536 prints "1.5 kBps".
-				if (RawValueAbsDouble < (1024)) { return ((double)RawVal.Value).ToString("0") + " Bps"; }
-				if (RawValueAbsDouble < (1024 * 1024)) { return ((double)RawVal.Value / 1024).ToString("0.0") + " kBps"; }
-				if (RawValueAbsDouble < (1024 * 1024 * 1024)) { return ((double)RawVal.Value / 1024 / 1024).ToString("0.0") + " MBps"; }
-				return ((double)RawVal.Value / 1024 / 1024 / 1024).ToString("0.0") + " GBps";
+				if (RawValueAbsDouble < (1024)) { return RawVal.Value.ToString("0") + " Bps"; }
+				if (RawValueAbsDouble < (1024 * 1024)) { return (RawVal.Value / 1024).ToString("0.0") + " kBps"; }
+				if (RawValueAbsDouble < (1024 * 1024 * 1024)) { return (RawVal.Value / 1024 / 1024).ToString("0.0") + " MBps"; }
+				return (RawVal.Value / 1024 / 1024 / 1024).ToString("0.0") + " GBps";
 			}
 			catch (Exception E) { cLogManager.LogException(E); }
 
@@ -286,10 +283,10 @@ namespace FasdDesktopUi.Basics.Helper {
 				double RawValueAbsDouble = Math.Abs(RawVal.Value);
 				// The same 1024-based ladder as the bandwidth formatter applies here. 1536 prints
 				// "1.5 kB", and 5,368,709,120 prints "5.0 GB".
-				if (RawValueAbsDouble < (1024)) { return ((double)RawVal.Value).ToString("0") + " B"; }
-				if (RawValueAbsDouble < (1024 * 1024)) { return ((double)RawVal.Value / 1024).ToString("0.0") + " kB"; }
-				if (RawValueAbsDouble < (1024 * 1024 * 1024)) { return ((double)RawVal.Value / 1024 / 1024).ToString("0.0") + " MB"; }
-				return ((double)RawVal.Value / 1024 / 1024 / 1024).ToString("0.0") + " GB";
+				if (RawValueAbsDouble < (1024)) { return RawVal.Value.ToString("0") + " B"; }
+				if (RawValueAbsDouble < (1024 * 1024)) { return (RawVal.Value / 1024).ToString("0.0") + " kB"; }
+				if (RawValueAbsDouble < (1024 * 1024 * 1024)) { return (RawVal.Value / 1024 / 1024).ToString("0.0") + " MB"; }
+				return (RawVal.Value / 1024 / 1024 / 1024).ToString("0.0") + " GB";
 			}
 			catch (Exception E) { cLogManager.LogException(E); }
 
@@ -303,8 +300,7 @@ namespace FasdDesktopUi.Basics.Helper {
 				DateTime? ConvertedVal;
 				if (UnderlyingValue is DateTime)
 				{
-					DateTime dateTimevalue = (DateTime)UnderlyingValue;
-					ConvertedVal = dateTimevalue;
+					ConvertedVal = (DateTime)UnderlyingValue;
 				}
 				else
 				{

@@ -117,9 +117,9 @@ namespace FasdDesktopUi.Basics.UiActions
 
 				// Both outputs start as Unknown: quickActionOutput feeds the analytics report,
 				// itilQuickActionOutput the case protocol.
-				cQuickActionOutput quickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown }) as cQuickActionOutput;
+				cQuickActionOutput quickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown });
 
-				cQuickActionOutput itilQuickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown }) as cQuickActionOutput;
+				cQuickActionOutput itilQuickActionOutput = new cQuickActionOutputSingle(new cF4sdQuickActionRevision.cOutput() { ResultCode = enumQuickActionSuccess.Unknown });
 				var result = new List<object>();
 				// The token is checked once, after the action has returned, so a cancel during the
 				// run still lets the action finish before it is recorded as canceled.

@@ -25,7 +25,7 @@ namespace FasdDesktopUi.Basics.UserControls
     {
         public object Caller
         {
-            get { return (object)GetValue(CallerProperty); }
+            get { return GetValue(CallerProperty); }
             set { SetValue(CallerProperty, value); }
         }
 

@@ -33,7 +33,7 @@ namespace FasdDesktopUi.Basics.UserControls
         /// </summary>
         public object Caller
         {
-            get { return (object)GetValue(CallerProperty); }
+            get { return GetValue(CallerProperty); }
             set { SetValue(CallerProperty, value); }
         }
 

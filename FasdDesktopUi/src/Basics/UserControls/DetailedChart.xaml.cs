@@ -361,7 +361,7 @@ namespace FasdDesktopUi.Basics.UserControls
             // the date of the first reading adds 24 hours.
             // Example: start 8, total 10, width 400 gives 40 px per hour, so 09:30 maps to 1.5 ×
             // 40 = 60.
-            return ((((dataTime.Date - firstTime.Date).TotalDays * 24 + dataTime.Hour + (dataTime.Minute / 60.0)) - DataDurationStart) * ((double)CanvasBorder.ActualWidth / (double)(DataDurationTotal)));
+            return ((((dataTime.Date - firstTime.Date).TotalDays * 24 + dataTime.Hour + (dataTime.Minute / 60.0)) - DataDurationStart) * (CanvasBorder.ActualWidth / DataDurationTotal));
         }
 
         public void DrawGraphicData()
@@ -385,7 +385,7 @@ namespace FasdDesktopUi.Basics.UserControls
                     {
 
                         Height = 8,
-                        Width = duration * ((double)CanvasBorder.ActualWidth / (double)(DataDurationTotal)) / 3600000,
+                        Width = duration * (CanvasBorder.ActualWidth / DataDurationTotal) / 3600000,
                         CornerRadius = new CornerRadius(4),
                         ToolTip = time.ToShortTimeString() + " - " + time.AddMilliseconds(duration).ToShortTimeString() + " | " + ((int)value).ToString() + "%"
 

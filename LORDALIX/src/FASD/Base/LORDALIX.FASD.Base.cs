@@ -233,7 +233,7 @@ namespace LORDALIX.FASD.Base
                 else if (Value is int)
                 {
                     int i = (int)Value;
-                    result = (long)i;
+                    result = i;
                 }
                 else if (Value is double)
                 {

@@ -48,7 +48,7 @@ namespace LORDALIX.FASD.Base
                 this.QuickActionRevision = QuickActionRevision;
                 // The output is stored as JSON text on the revision, overwriting any OutputText
                 // the caller's revision already had.
-                string output = JsonConvert.SerializeObject((object)QuickActionOutput);
+                string output = JsonConvert.SerializeObject(QuickActionOutput);
                 QuickActionRevision.OutputText = output;
             }
 
