@@ -481,7 +481,7 @@ namespace LORDALIX.Matrix42.WebClient
                     if (resHttp.IsSuccessStatusCode)
                     {
                         var strRes = await resHttp.Content.ReadAsStringAsync();
-                        Report?.Invoke(strUrl2, 200, "", ReportTag);
+                        Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
 
                         RetVal.UserInfo = strRes;
                         if (!string.IsNullOrEmpty(strRes))
@@ -519,7 +519,7 @@ namespace LORDALIX.Matrix42.WebClient
                 {
                     Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 user info for user {strUser}");
                     Logger.LogException(LogLevels.error, ex);
-                    Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                    Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
 
                     RetVal.Reason = eReason.timeout;
                 }
@@ -807,14 +807,14 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 string strRes = await HttpEnh.GetStringAsync(strUrl);
-                Report?.Invoke(strUrl2, 200, "", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
                 return strRes;
             }
             catch (TaskCanceledException ex)
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 widget list content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
@@ -891,7 +891,7 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 widget list content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
@@ -924,14 +924,14 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 string strRes = await HttpEnh.GetStringAsync(strUrl);
-                Report?.Invoke(strUrl2, 200, "", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
                 return strRes;
             }
             catch (TaskCanceledException ex)
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 data query content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
@@ -963,14 +963,14 @@ namespace LORDALIX.Matrix42.WebClient
             try
             {
                 string strRes = await HttpEnh.GetStringAsync(strUrl);
-                Report?.Invoke(strUrl2, 200, "", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
                 return strRes;
             }
             catch (TaskCanceledException ex)
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 data query content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
@@ -1004,7 +1004,7 @@ namespace LORDALIX.Matrix42.WebClient
                 string strRes = await HttpEnh.GetStringAsync(strUrl);
                 if (int.TryParse(strRes, out int iRetval))
                 {
-                    Report?.Invoke(strUrl2, 200, "", ReportTag);
+                    Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
                     return iRetval;
                 }
 
@@ -1014,7 +1014,7 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 widget list content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
@@ -1065,7 +1065,7 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while getting M42 widget list content with id={Id}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
 
             catch (Exception ex)
@@ -1106,7 +1106,7 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 Logger.LogEntry(LogLevels.error, $"Timeout while sending to {strUrl2}");
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
 
             catch (Exception ex)
@@ -1295,7 +1295,7 @@ namespace LORDALIX.Matrix42.WebClient
                     return null;
                 }
 
-                Report?.Invoke(strUrl2, 200, "", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.OK, "", ReportTag);
 
                 if (string.IsNullOrEmpty(strRes))
                 {
@@ -1308,7 +1308,7 @@ namespace LORDALIX.Matrix42.WebClient
             {
                 Logger.LogEntry(LogLevels.error, "Timeout while " + strError);
                 Logger.LogException(LogLevels.error, ex);
-                Report?.Invoke(strUrl2, 408, "Timeout", ReportTag);
+                Report?.Invoke(strUrl2, (int)HttpStatusCode.RequestTimeout, "Timeout", ReportTag);
             }
             catch (HttpException ex)
             {
