@@ -173,8 +173,9 @@ namespace LORDALIX.Logging {
             {
                 System.Diagnostics.StackTrace trace = new System.Diagnostics.StackTrace();
                 int frameIndex = 1;
-                while (trace.GetFrame(frameIndex).GetMethod().DeclaringType == typeof(cLogger) || trace.GetFrame(frameIndex).GetMethod().DeclaringType == typeof(cLogManager)) frameIndex++;
                 MethodBase method = trace.GetFrame(frameIndex).GetMethod();
+                while (method.DeclaringType == typeof(cLogger) || method.DeclaringType == typeof(cLogManager))
+                    method = trace.GetFrame(++frameIndex).GetMethod();
                 loggingOriginatingMethodName = method.DeclaringType.Name + "." + method.Name;
             }
             catch

@@ -552,10 +552,6 @@ namespace FasdDesktopUi.Pages.SettingsPage
                             if (seemsUser?.Token != null)
                             {
                                 isAuthenticated = true;
-                                if (HasChanged)
-                                {
-                                    isAuthenticated = true;
-                                }
                             }
                         }
                         break;
@@ -583,7 +579,6 @@ namespace FasdDesktopUi.Pages.SettingsPage
                                     cFasdCockpitConfig.Instance.M42Config.BasicPassword = Basics.PrivateSecurePassword.Instance.Encode(password);
                                     cFasdCockpitConfig.Instance.Save(nameof(cFasdCockpitConfig.Instance.M42Config) + "\\" + nameof(cFasdCockpitConfig.Instance.M42Config.BasicUser));
                                     cFasdCockpitConfig.Instance.Save(nameof(cFasdCockpitConfig.Instance.M42Config) + "\\" + nameof(cFasdCockpitConfig.Instance.M42Config.BasicPassword));
-                                    isAuthenticated = true;
                                 }
                             }
                         }
@@ -604,7 +599,6 @@ namespace FasdDesktopUi.Pages.SettingsPage
                                 {
                                     cFasdCockpitConfig.Instance.M42Config.ApiToken = Basics.PrivateSecurePassword.Instance.Encode(token);
                                     cFasdCockpitConfig.Instance.Save(nameof(cFasdCockpitConfig.Instance.M42Config) + "\\" + nameof(cFasdCockpitConfig.Instance.M42Config.ApiToken));
-                                    isAuthenticated = true;
                                 }
                             }
                         }
