@@ -27,7 +27,7 @@ namespace F4SD.Tests.Base
         {
             var regPath = @"SOFTWARE\F4SD-Tests\" + Guid.NewGuid().ToString("N");
             var saved = new TestSettings { ServerUrl = "http://127.0.0.1:1", Enabled = true, Mode = TestMode.Fast, NotStored = "changed" };
-            saved.Sub.Retries = 7;
+            saved.Sub.Retries = -1;
             cConfigRegistryHelper.Save(regPath, saved);
 
             var loaded = new TestSettings();
@@ -36,7 +36,7 @@ namespace F4SD.Tests.Base
             Assert.Equal("http://127.0.0.1:1", loaded.ServerUrl);
             Assert.True(loaded.Enabled);
             Assert.Equal(TestMode.Fast, loaded.Mode);
-            Assert.Equal(7, loaded.Sub.Retries);
+            Assert.Equal(-1, loaded.Sub.Retries);
             Assert.Equal("kept", loaded.NotStored);
         }
     }

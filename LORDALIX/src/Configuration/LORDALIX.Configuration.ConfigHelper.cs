@@ -470,7 +470,7 @@ namespace LORDALIX.Configuration
                                 RegKeyUser.DeleteValue(Name);
                     }
                     catch { }
-                    RegKeyUser.SetValue(Name, (uint)Value, RegistryValueKind.QWord);
+                    RegKeyUser.SetValue(Name, Value, RegistryValueKind.DWord);
                 }
             }
             catch { }
