@@ -91,12 +91,12 @@ namespace LORDALIX.FASD.Base
                         if (!NamedParameters.ContainsKey(NamedParameter.Key))
                             NamedParameters.Add(NamedParameter.Key, NamedParameter.Value);
                     }
-                    
-                    foreach (KeyValuePair<string, cHealthCardNamedParameter> nP in GetNamedParameters(CurrentStateNode.ParentNode))
-                    {
-                        if (!NamedParameters.ContainsKey(nP.Key))
-                            NamedParameters.Add(nP.Key, nP.Value);
-                    }
+                }
+
+                foreach (KeyValuePair<string, cHealthCardNamedParameter> nP in GetNamedParameters(CurrentStateNode.ParentNode))
+                {
+                    if (!NamedParameters.ContainsKey(nP.Key))
+                        NamedParameters.Add(nP.Key, nP.Value);
                 }
             }
             catch (Exception ex)
