@@ -205,10 +205,9 @@ namespace FasdDesktopUi.Basics.UserControls
                 valueTextBox.SetResourceReference(ForegroundProperty, "FontColor.DetailsPage.DataHistory.Value");
                 valueTextBox.SetResourceReference(BackgroundProperty, "BackgroundColor.DetailsPage.DataHistory.TitleColumn");
                 valueTextBox.SetResourceReference(BorderBrushProperty, "BackgroundColor.DetailsPage.DataHistory.ValueColumn");
-                // Runs before the pressed key is applied, so it stores the number parsed from the
-                // text as it stood when the key went down; text that does not parse leaves the
-                // stored value unchanged.
-                valueTextBox.PreviewKeyDown += (sender, e) =>
+                // Runs after each change of the text, deletions included, so it stores the number
+                // the box shows; text that does not parse leaves the stored value unchanged.
+                valueTextBox.TextChanged += (sender, e) =>
                 {
                     if (double.TryParse(valueTextBox.Text, out var value))
                     {
@@ -217,11 +216,11 @@ namespace FasdDesktopUi.Basics.UserControls
                 };
                 valueTextBox.PreviewTextInput += (sender, e) =>
                 {
-                    // Builds the text as it would look after the input, by inserting the typed
-                    // characters at the caret. Example: "12" with the caret at 1 and "5" typed
+                    // Builds the text as it would look after the input, by replacing the selection
+                    // with the typed characters. Example: "12" with the caret at 1 and "5" typed
                     // gives "152", which is stored as 152; typing "a" gives "1a2", which fails to
                     // parse, so Handled blocks the input.
-                    var text = valueTextBox.Text.Insert(valueTextBox.CaretIndex, e.Text);
+                    var text = valueTextBox.Text.Remove(valueTextBox.SelectionStart, valueTextBox.SelectionLength).Insert(valueTextBox.SelectionStart, e.Text);
                     if (double.TryParse(text, out var value))
                     {
                         ParameterValues[numericalParameter] = value;
