@@ -148,14 +148,15 @@ public partial class TimerView : UserControl
                 totalPausedTime = TimeSpan.Zero;
             }
 
-            if (pausedTimesEnd.Count > 0)
+            if (pausedTimesStart.Count > 0)
             {
                 totalPausedTime = TimeSpan.Zero;
                 // Calculate the cumulative duration of the paused time
                 for (int i = 0; i < pausedTimesStart.Count; i++)
                 {
                     DateTime pStart = pausedTimesStart[i];
-                    pauseDuration = pausedTimesEnd[i] - pStart;
+                    // A pause that is still open counts up to now.
+                    pauseDuration = (i < pausedTimesEnd.Count ? pausedTimesEnd[i] : endTime) - pStart;
                     totalPausedTime += pauseDuration;
                 }
             }
