@@ -237,11 +237,10 @@ namespace FasdDesktopUi.Basics
                 }
 
 
-                using (Process Process = new Process
+                using Process Process = new Process
                 {
                     StartInfo = StartInfo
-                })
-                {
+                };
                 try
                 {
                     Process.Start();
@@ -258,7 +257,6 @@ namespace FasdDesktopUi.Basics
                 }
                 else
                     return 0;
-                }
             }
             catch (Exception ex)
             {

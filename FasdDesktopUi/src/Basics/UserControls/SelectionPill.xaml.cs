@@ -38,8 +38,8 @@ namespace FasdDesktopUi.Basics.UserControls
         /// <summary>
         /// Shared change callback of all three icon properties. Setting one icon kind clears the
         /// other two, so at most one is non-null. Each clearing re-enters this callback with a null
-        /// new value, which matches no icon type and resets nothing. Afterwards PillIcon is shown when any icon
-        /// kind is still set. Exceptions are logged rather than thrown out of the property setter.
+        /// new value, which matches no icon type and resets nothing. Afterwards PillIcon is shown
+        /// when any icon kind is still set. Exceptions are logged rather than thrown out of the property setter.
         /// </summary>
         private static void SelectedIconChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -50,7 +50,8 @@ namespace FasdDesktopUi.Basics.UserControls
                 {
                     return;
                 }
-                // 1. A null NewValue matches none of the types below, so only the visibility is updated
+                // 1. A null NewValue matches none of the types below, so only the visibility is
+                // updated
 
                 // 2. Check the type and handle accordingly
                 var o = e.NewValue;

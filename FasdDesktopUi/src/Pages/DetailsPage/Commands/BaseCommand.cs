@@ -12,7 +12,8 @@ namespace FasdDesktopUi.Pages.DetailsPage.Commands
         private bool _canExecute;
 
         /// <summary>
-        /// Each call writes true through the private property, which raises CanExecuteChanged when the value changes.
+        /// Each call writes true through the private property, which raises CanExecuteChanged when
+        /// the value changes.
         /// </summary>
         public virtual bool CanExecute(object parameter)
         {
